@@ -66,4 +66,38 @@ void Start ()
 	
 	for ( ; false; ) {}
 }
+
+public ParticleEmitter sandSmoke;
+public Skidmarks skidmarks;
+
+public void updateReference()
+{
+	current_car = Values.car;
+}
+
+// Keeps current_tar_index at the waypoint of current_target nearest the car (ahead of it), puts
+// the Pointer there, and gives the car a waypoint a few ahead to steer to (MobileCarController.isComp).
+void Update ()
+{
+	if (current_car && current_target != null && current_target.Length > 1)
+	{
+		Vector3 pos = current_car.transform.position;
+		int nearest = 0;
+		for (int i = 1; i < current_target.Length; i++)
+		{
+			if (Vector3.Distance(pos, current_target[i]) < Vector3.Distance(pos, current_target[nearest]))
+			{
+				nearest = i;
+			}
+		}
+		if (current_car.transform.InverseTransformPoint(current_target[nearest]).z < 0)
+		{
+			nearest++;
+		}
+		current_tar_index = Mathf.Clamp(nearest, 0, current_target.Length - 2);
+		Pointer.position = current_target[current_tar_index];
+		int ahead = Mathf.Min(current_tar_index + 3, current_target.Length - 1);
+		current_car.GetComponent<MobileCarController>().toFollow = current_target[ahead];
+	}
+}
 }

@@ -41,11 +41,22 @@ public class HSController : MonoBehaviour
 		yield return hs_post; // Wait until the download is done
 	}
 	
+	public void PostBestScores()
+	{
+		if(!string.IsNullOrEmpty(Values.PlayerName))
+			StartCoroutine(PostScores(Values.PlayerName, Values.toPostTime100, Values.toPostTime200, Values.toPostTime500, Values.toPostMaxSpeed, Values.OnlineRaceWin, Values.OnlineRaceLose, Values.OnlineRaceCount));
+	}
+	
 	public string str_0_100;
 	public string str_0_200;
 	
 	private string strName;
 	private string strScore;
+	
+	public void ShowLeaderboards()
+	{
+		StartCoroutine(GetScores(1));
+	}
 	
 	//the index is an index to get 100m or 200m leaderboards.
 	IEnumerator GetScores(int i)

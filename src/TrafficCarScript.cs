@@ -4,7 +4,7 @@ using UnityEngine;
 /// Traffic car moved by the master client, or by every client when raceMode is -2; other clients
 /// only follow the positions received in OnPhotonSerializeView.
 /// </summary>
-public class TrafficCarScript : Photon.MonoBehaviour{
+public class TrafficCarScript : Photon.MonoBehaviour, IPunObservable{
 
     public Vector3 correctPlayerPos;
     public Vector3 toLook;

@@ -1,0 +1,4 @@
+public class AssetBundleManager
+{
+	public static int ver;
+}
