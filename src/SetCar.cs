@@ -892,6 +892,7 @@ public class SetCar : MonoBehaviour
 		MobileCarController mcc = c.GetComponent<MobileCarController>();
 		mcc.brakeButton.texture = this.brake;
 		mcc.handbrakeButton.texture = this.handbrake;
+		mcc.clutchButton.texture = this.clutch;
 		mcc.throttleButton.texture = this.gas;
 		mcc.starter_texture = this.starter;
 		mcc.pauseButton.texture = this.pause;

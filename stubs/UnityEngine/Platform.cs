@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -136,8 +137,12 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		readonly Task<(byte[], string)> task;
 		AssetBundle bundle;
+		static int pending;
+		// Downloads not finished yet: the host and the tests wait for them so game time does not outrun a local server.
+		public static int inFlight { get { return pending; } }
 		public WWW(string url)
 		{
+			Interlocked.Increment(ref pending);
 			task = Fetch(url);
 		}
 		static async Task<(byte[], string)> Fetch(string url)
@@ -151,6 +156,7 @@ namespace UnityEngine
 				}
 			}
 			catch (Exception ex) { return (new byte[0], ex.GetBaseException().Message); }
+			finally { Interlocked.Decrement(ref pending); }
 		}
 		public bool isDone { get { return task.IsCompleted; } }
 		// Reading before the download is done waits for it.
