@@ -143,10 +143,7 @@ public class MainController : MonoBehaviour
 	public void FinishMenu()
 	{
 		showMenu(20);
-		if (!string.IsNullOrEmpty(Values.PlayerName))
-		{
-			GetComponent<HSController>().PostBestScores();
-		}
+		GetComponent<HSController>().PostBestScores(); // posts only with a nickname
 	}
 
 	public void MainMenuOpen()
@@ -279,7 +276,7 @@ public class MainController : MonoBehaviour
 		PlayerPrefs.SetInt("steering", mode);
 	}
 
-	private void DriveCar()
+	public void DriveCar()
 	{
 		Values.CarOnGarage = false;
 		Values.showSteeringWheel = true;

@@ -173,15 +173,10 @@ public class MultiPlayer : Photon.MonoBehaviour {
 	{
 		MobileCarController mb = Values.car.GetComponent<MobileCarController>();
 		Rigidbody rb = Values.car.GetComponent<Rigidbody>();
-		CarCamerasController cc = GetComponent<CarCamerasController>();
 		GetComponent<MainController>().showMenu(10);
-		Values.CarOnGarage = false;
-		Values.showSteeringWheel = true;
-		Values.show_dash = true;
+		GetComponent<MainController>().DriveCar();
 		rb.velocity = Vector3.zero;
 		rb.angularVelocity = Vector3.zero;
-		rb.constraints = RigidbodyConstraints.None;
-		cc.SetCamera(cc.i, Values.car.transform, false);
 		SC.GUIset(10);
 		racing.resetValue();
 		racing.StartRacing(Values.car2.GetComponent<MobileCarController>().carID);

@@ -623,6 +623,10 @@ public class Racing : MonoBehaviour
 
             if (Values.carFinished)
             {
+                if (!TimeIsMeasured100)
+                {
+                    timeTo100 = 0;
+                }
                 if (!TimeIsMeasured200)
                 {
                     timeTo200 = 0;
@@ -631,7 +635,7 @@ public class Racing : MonoBehaviour
                 Values.carFinished = false;
             }
 
-            if (!Values.carFinished)
+            if (!Values.carFinished && Values.RaceStarted)
             {
                 carTimerToFinish = TimerOverAll;
                 float speedInSecond = Values.car.GetComponent<Drivetrain>().velo * 3.6f;

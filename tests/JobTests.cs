@@ -1,0 +1,221 @@
+// One test per job that needs no server (jobs.md): the job played through the host's commands, its result checked.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class JobTests : Play
+{
+	static string Label(string name)
+	{
+		return Scene.Find(name).GetComponent<UILabel>().text;
+	}
+
+	static float Kmh()
+	{
+		return Values.car.GetComponent<Drivetrain>().velo * 3.6f;
+	}
+
+	[Fact]
+	public void J1_GarageStartBuildsTheSavedCarsWithTheirTuning()
+	{
+		Assert.NotNull(Values.cars[0]);
+		Assert.Null(Values.cars[1]);
+		Do("click MainController.CarShop", "click SellCars.BuyCar", "click SetCar.SetIndexOfWheel 7", "click SetCar.SaveColors", "restart");
+		Assert.NotNull(Values.cars[1]);
+		Assert.Same(Values.cars[1], Values.car);
+		Assert.Equal("rim7", Values.car.GetComponent<Axles>().rearAxle.rightWheel.model.transform.GetChild(0).name);
+	}
+
+	[Fact]
+	public void J2_SwitchBetweenOwnedCars()
+	{
+		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar", "click SetCar.NextCar");
+		Assert.Equal(0, Values.CurrentCarIndex);
+		Assert.Same(Values.cars[0], Values.car);
+		Do("click SetCar.PrevCar");
+		Assert.Same(Values.cars[1], Values.car);
+		Assert.Equal("car37", Values.car.name);
+	}
+
+	[Fact]
+	public void J3_CarShopBrowsesTheCarsWithTheirStats()
+	{
+		GameObject previous = Cam<MainController>().buttons[4];
+		Do("click MainController.CarShop");
+		Assert.False(previous.activeSelf);
+		Do("click SellCars.NextCar");
+		Assert.Contains("220hp\n310Nm\nGears:5\nRWD\nAuto\nMass:1700\nCd:0.39\nTurbo:1", Label("labelCarChar"));
+		Assert.True(previous.activeSelf);
+	}
+
+	[Fact]
+	public void J4_BuyACarIntoTheFirstFreeSlot()
+	{
+		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar");
+		Assert.Equal(10000 - 9000, Values.money);
+		Assert.Equal("car37", Values.cars[1].name);
+		Assert.Same(Values.cars[1], Values.car);
+		Assert.Equal(0, Values.menuIndex);
+	}
+
+	[Fact]
+	public void J5_SellTheCurrentCar()
+	{
+		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar", "click SetCar.SellCar", "run 0.1");
+		Assert.Null(Values.cars[1]);
+		Assert.False(PlayerPrefs.HasKey("OIndex1"));
+		Assert.Same(Values.cars[0], Values.car);
+	}
+
+	[Fact]
+	public void J6_TuningIsKeptAndResetToStock()
+	{
+		Values.car.GetComponent<Drivetrain>().maxPower = 300; // as a tuning menu does
+		Do("click SetCar.SaveCarValues", "restart");
+		Assert.Equal(300, Values.car.GetComponent<Drivetrain>().maxPower);
+		Do("click SetCar.ResetToStock");
+		Assert.Equal(190, Values.car.GetComponent<Drivetrain>().maxPower);
+		Assert.Equal(190, PlayerPrefs.GetFloat("maxPower0"));
+	}
+
+	[Fact]
+	public void J7_PaintIsSavedAndRestoredAtTheNextStart()
+	{
+		Do("set CollorPicker 1 0 0", "set CollorPickerWheel 1 1 0", "set shininessCar 0.25");
+		Assert.Equal(new Color(.75f, .75f, .75f, 0), Values.car.GetComponent<BrakeLights>().CarMaterial.GetColor("_ReflectColor"));
+		Do("click SetCar.SaveColors", "restart");
+		BrakeLights b = Values.car.GetComponent<BrakeLights>();
+		Assert.Equal(Color.red, b.CarMaterial.color);
+		Assert.Equal(new Color(1, 1, 0, 1), b.WheelMaterial.color);
+	}
+
+	[Fact]
+	public void J8_RimsAreReplacedOnAllWheels()
+	{
+		Do("click SetCar.SetIndexOfWheel 12", "run 0.1");
+		Axles a = Values.car.GetComponent<Axles>();
+		foreach (Wheel w in new[] { a.frontAxle.leftWheel, a.frontAxle.rightWheel, a.rearAxle.leftWheel, a.rearAxle.rightWheel })
+			Assert.Equal("rim12", w.model.transform.GetChild(0).name);
+		Assert.Equal(180, a.frontAxle.leftWheel.model.transform.GetChild(0).eulerAngles.y, 1);
+		Assert.Equal(0, a.frontAxle.rightWheel.model.transform.GetChild(0).eulerAngles.y, 1);
+	}
+
+	[Fact]
+	public void J9_CentreOfGravityEditorMovesAndSavesTheCog()
+	{
+		Do("click MainController.CogEditor", "set COGIcon 180 -90", "run 0.02");
+		Assert.Equal(new Vector3(100, -50, 0), Cam<SetCar>().COGIcon.localPosition);
+		Do("click SetCar.COGChanged", "click SetCar.SaveCogs");
+		Vector3 cog = Values.car.GetComponent<CarDynamics>().centerOfMass.localPosition;
+		Assert.NotEqual(new Vector3(0, .3f, .1f), cog);
+		Do("restart");
+		Assert.Equal(cog, Values.car.GetComponent<CarDynamics>().centerOfMass.localPosition);
+	}
+
+	[Fact]
+	public void J10_DriveWithTheTouchHud()
+	{
+		Do("click MainController.FreeDrive", "hold gas", "run 3", "release gas");
+		float fast = Kmh();
+		Assert.True(fast > 30, "speed " + fast);
+		Do("touch brake 1");
+		Assert.True(Kmh() < fast / 2, "speed after braking " + Kmh());
+		Do("touch 280,449 0.3 100,-100"); // the steering wheel drawn at 120..440 x 189..509 px turned right
+		Assert.True(Values.car.GetComponent<CarController>().steerInput > .2f);
+	}
+
+	[Fact]
+	public void J11_WorldTriggersWhileDriving()
+	{
+		Do("click MainController.FreeDrive", "goto 500");
+		Assert.Equal(10500, Values.money);
+		Assert.Equal(1, PlayerPrefs.GetInt("bonus1"));
+		Do("goto water");
+		Assert.Equal("After the shower...", Values.StringMessage);
+		Assert.True(Vector3.Distance(Cam<MainController>().spawnPoint.position, Values.car.transform.position) < 1);
+	}
+
+	[Fact]
+	public void J12_RaceAgainstTheAiCarShowsTheResults()
+	{
+		Do("click MainController.RaceWithAI 0", "hold gas", "run 50");
+		Assert.Equal(20, Values.menuIndex);
+		Assert.Equal("500 m: " + PlayerPrefs.GetFloat("best500m").ToString("0.00") + " s", Label("FinishLabel.500m"));
+		bool won = Label("FinishLabel.result") == "You won!";
+		Assert.NotEqual(10000, Values.money);
+		Assert.Equal(10000 + (won ? Values.MoneyIfWin : -Values.MoneyIfLose), Values.money);
+	}
+
+	[Fact]
+	public void J13_FreeDriveStartTree()
+	{
+		Material[] lights = Cam<Racing>().materials;
+		Do("click MainController.FreeDrive");
+		Assert.Equal(1, lights[0].GetFloat("_Intensity"));
+		Do("run 6.5");
+		Assert.Equal(Color.green, lights[7].color);
+		Assert.Equal(0, lights[0].GetFloat("_Intensity"));
+	}
+
+	[Fact]
+	public void J19_AdsRewardAndTimedAd()
+	{
+		Do("click AdsControl.ShowRewardedVideo");
+		Assert.Equal(13000, Values.money);
+		Do("click MainController.FreeDrive", "run 82");
+		Assert.Equal(1, AppodealAds.Unity.Api.Appodeal.shows.GetValueOrDefault(1));
+	}
+
+	[Fact]
+	public void J20_CameraJoystickFieldOfViewAndModes()
+	{
+		Do("click MainController.FreeDrive", "set fieldOfView 1");
+		Assert.Equal(100, Camera.main.fieldOfView);
+		Do("touch joy 0.5 30,20");
+		Assert.True(Cam<CarCameras>().yawAngle > 0 && Cam<CarCameras>().height > 1.5f);
+		Do("touch camera");
+		Assert.Equal(1, Cam<CarCamerasController>().mode);
+	}
+
+	[Fact]
+	public void J21_BrakeLightsFadeAndAirDrag()
+	{
+		Do("click MainController.FreeDrive", "hold gas", "run 3");
+		Assert.True(Values.car.GetComponent<AerodynamicResistance>().dragForce > 0);
+		Material brake = Values.car.GetComponent<BrakeLights>().brakeLights;
+		Do("release gas", "hold brake", "run 0.3");
+		Assert.True(brake.GetFloat("_Intensity") > 1);
+		Do("release brake", "run 0.3");
+		Assert.Equal(0, brake.GetFloat("_Intensity"));
+	}
+
+	[Fact]
+	public void J22_WorldPartsLoadAndUnload()
+	{
+		Do("click loadingParts.loadTerrain");
+		Assert.Equal(loadingParts.partPosition[2].position, loadingParts.terrain.transform.position);
+		Do("click loadingParts.destroyTerrain", "click loadingParts.destroyCity");
+		Assert.False(loadingParts.terrain);
+		Assert.False(Scene.Find("cityPart").activeSelf);
+		Assert.False(loadingParts.isEmpty(new Vector3(-200, 117, 200), new Vector3(4, 2, 6), Vector3.zero));
+		Assert.True(loadingParts.isEmpty(new Vector3(-230, 117, 200), new Vector3(4, 2, 6), Vector3.zero));
+	}
+
+	[Fact]
+	public void J23_DriftCarCirclesTheTargets()
+	{
+		Do("click MainController.FreeDrive");
+		MouseCarController drifter = Values.DriftCar1.GetComponent<MouseCarController>();
+		Assert.True(drifter.isDrifterCar);
+		HashSet<int> reached = new HashSet<int>();
+		bool handbrake = false;
+		for (int k = 0; k < 17; k++)
+		{
+			Do("run 1");
+			reached.Add(drifter.current_tar_index);
+			handbrake |= drifter.handbrakeInput > 0;
+		}
+		Assert.Equal(4, reached.Count);
+		Assert.True(handbrake);
+	}
+}

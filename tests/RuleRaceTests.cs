@@ -1,0 +1,226 @@
+// The rules of driving and racing that the jobs rest on: gears, race timing and best times, traffic, the AI's lanes,
+// the online result.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+public class RuleRaceTests : Play
+{
+	// Frames run until the race starts (GO); the cars have been set rolling to the line.
+	void Go()
+	{
+		while (!Values.RaceStarted && Time.time < 40)
+			Do("run 0.02");
+		Assert.True(Values.RaceStarted);
+	}
+
+	// The player's car driven at kmh for the given seconds: the test stands for the engine, setting the speed each frame.
+	// Returns the race clock at the last frame the car was within 500 m of the start line.
+	float Speed(float kmh, float seconds)
+	{
+		Racing r = Cam<Racing>();
+		float within500 = 0;
+		for (int k = (int)Math.Round(seconds / 0.02); k > 0; k--)
+		{
+			Values.car.GetComponent<Rigidbody>().velocity = Values.car.GetComponent<Drivetrain>().Heading() * (kmh / 3.6f);
+			Do("run 0.02");
+			if (Vector3.Distance(Values.car.transform.position, r.startLine.transform.position) < 500)
+				within500 = r.TimerOverAll;
+		}
+		return within500;
+	}
+
+	static List<GameObject> Traffic()
+	{
+		return Frame.objects.FindAll(g => g && !g.IsAsset && g.GetComponent<TrafficCarScript>());
+	}
+
+	// The gear buttons: ignored while shifting is automatic; up refused at the last gear (maxGear + 1) with a message;
+	// down into reverse refused during a race with a message, allowed in free drive.
+	[Fact]
+	public void GearRefusals()
+	{
+		Do("click MainController.RaceWithAI 0", "touch down");
+		Assert.Equal(1, Values.car.GetComponent<Drivetrain>().gear);
+		Assert.Equal("You do not need the reverse gear now...", Values.StringMessage);
+		Do("click MainController.MainMenuOpen", "click MainController.FreeDrive", "touch up");
+		Drivetrain d = Values.car.GetComponent<Drivetrain>();
+		Assert.Equal(1, d.gear);
+		int last = Values.car.GetComponent<MobileCarController>().maxGear + 1;
+		Do("touch AutoManualShifting");
+		for (int g = 2; g <= last; g++)
+			Do("touch up");
+		Assert.Equal(last, d.gear);
+		Assert.NotEqual("It is the last gear...", Values.StringMessage);
+		Do("touch up");
+		Assert.Equal(last, d.gear);
+		Assert.Equal("It is the last gear...", Values.StringMessage);
+		for (int g = last; g > 0; g--)
+			Do("touch down");
+		Assert.Equal(0, d.gear);
+	}
+
+	// Race timing (2000 m against the AI): 0-100 is the clock until the first frame at 100 km/h or more; 100-200 adds up
+	// the time between 100 and 200, starts again below 100, stops above 200; 500 m is the clock while within 500 m of
+	// the line; the top speed. At the finish they are shown and, with no bests yet, saved as the bests.
+	[Fact]
+	public void RaceTimesFollowTheSpeed()
+	{
+		Do("click MainController.RaceWithAI 2", "hold gas");
+		Go();
+		Racing r = Cam<Racing>();
+		Speed(60, 1);
+		float t100 = r.TimerOverAll;
+		Assert.Equal(t100, r.timeTo100);
+		Speed(120, 2);
+		Assert.Equal(t100, r.timeTo100, 3);
+		Assert.Equal(2, r.timeTo200, 1);
+		Speed(80, 0.1f);
+		Assert.Equal(0, r.timeTo200);
+		Speed(150, 3.5f);
+		Speed(210, 0.1f);
+		float t500 = Speed(150, 8);
+		Assert.Equal(3.5, r.timeTo200, 1);
+		Assert.True(t500 > 0 && t500 < r.TimerOverAll);
+		Assert.Equal(t500, r.timeTo500);
+		Do("goto Finish2000", "run 0.1");
+		Assert.Equal(20, Values.menuIndex);
+		Assert.Equal("0-100 km/h: " + t100.ToString("0.00") + " s", Scene.Find("FinishLabel.0-100").GetComponent<UILabel>().text);
+		Assert.Equal("100-200 km/h: 3.50 s", Scene.Find("FinishLabel.100-200").GetComponent<UILabel>().text);
+		Assert.Equal("Top speed: 210 km/h", Scene.Find("FinishLabel.maxSpeed").GetComponent<UILabel>().text);
+		Assert.Equal(t100, PlayerPrefs.GetFloat("best0_100"));
+		Assert.Equal(r.timeTo200, PlayerPrefs.GetFloat("best100_200"));
+		Assert.Equal(t500, PlayerPrefs.GetFloat("best500m"));
+		Assert.Equal(210, PlayerPrefs.GetFloat("bestSpeed"), 1);
+		Assert.Equal(t100, Values.toPostTime100);
+	}
+
+	// Best times are replaced only by better ones (a lower time, a higher top speed); a 100-200 time of 3 s or less is
+	// not kept.
+	[Fact]
+	public void BestTimesKeptOnlyWhenBetter()
+	{
+		PlayerPrefs.SetFloat("best0_100", 0.5f);
+		PlayerPrefs.SetFloat("best500m", 999);
+		PlayerPrefs.SetFloat("bestSpeed", 300);
+		Do("click MainController.RaceWithAI 2", "hold gas");
+		Go();
+		Speed(60, 1);
+		Speed(150, 2.5f);
+		Speed(210, 0.1f);
+		Do("goto Finish2000", "run 0.1");
+		Racing r = Cam<Racing>();
+		Assert.Equal(2.5, r.timeTo200, 1);
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("best0_100"));
+		Assert.False(PlayerPrefs.HasKey("best100_200"));
+		Assert.Equal(r.timeTo500, PlayerPrefs.GetFloat("best500m"));
+		Assert.Equal(300, PlayerPrefs.GetFloat("bestSpeed"));
+		Assert.Equal(0, Values.toPostTime100);
+		Assert.Equal(r.timeTo500, Values.toPostTime500);
+	}
+
+	// A traffic car is removed (and the count of traffic cars goes down) once it is more than 145 + 10 m further from
+	// its lane's end than the last racer (against the AI: the player's car), that is more than 155 m behind; and every
+	// one in menu 0, 9 or 19. The cars are spawned as the traffic timer does, at a distance along lane 1 or 2.
+	[Fact]
+	public void TrafficRemovedBehindTheLastRacer()
+	{
+		Do("click MainController.RaceWithAI 0");
+		TrafficControl tc = Cam<TrafficControl>();
+		float s = Vector3.Dot(Values.car.transform.position - tc.From1.position, (tc.to1.position - tc.From1.position).normalized);
+		Do(string.Format(CultureInfo.InvariantCulture, "click TrafficControl.InstantiateTrafficCar 1 {0}", s - 150));
+		Assert.Equal(1, Values.CreatedTrafficCarNumber);
+		Do(string.Format(CultureInfo.InvariantCulture, "click TrafficControl.InstantiateTrafficCar 2 {0}", s - 170));
+		Assert.Equal(1, Values.CreatedTrafficCarNumber);
+		Assert.Equal(tc.to1.position, Assert.Single(Traffic()).GetComponent<TrafficCarScript>().toLook);
+		Do("click MainController.showMenu 9");
+		Assert.Equal(0, Values.CreatedTrafficCarNumber);
+		Assert.Empty(Traffic());
+	}
+
+	// The AI's row triggers mark a traffic car in their row (Values.isTriggering1..4) only once the race runs; a traffic
+	// car leaving clears the mark.
+	[Fact]
+	public void RowTriggersMarkTrafficOnlyInTheRace()
+	{
+		Do("click MainController.RaceWithAI 0", "click TrafficControl.InstantiateTrafficCar 1 1000");
+		Transform traffic = Traffic()[0].transform, row1 = Cam<Car2Controller>().row1Trigger;
+		traffic.position = row1.position;
+		Do("run 0.02");
+		Assert.False(Values.isTriggering1);
+		traffic.position += traffic.forward * 1000;
+		Do("hold gas");
+		Go();
+		traffic.position = row1.position;
+		Do("run 0.02");
+		Assert.True(Values.isTriggering1);
+		traffic.position += traffic.forward * 100;
+		Do("run 0.02");
+		Assert.False(Values.isTriggering1);
+	}
+
+	// The AI car's lane (Car2Controller, during the race): a marked row moves it to a free one; from row 2 or 3 with both
+	// neighbours free, a heading below 116 degrees moves it up a row, else down. { row, marks 1..4, heading, new row }
+	[Fact]
+	public void AiCarChangesLaneByHeading()
+	{
+		Do("click MainController.RaceWithAI 0", "hold gas");
+		Go();
+		Car2Controller c2 = Cam<Car2Controller>();
+		CreatTraffic ct = Cam<CreatTraffic>();
+		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+		int[][] cases = { new[] { 1, 1, 0, 0, 0, 117, 2 }, new[] { 2, 0, 1, 0, 0, 100, 3 }, new[] { 2, 0, 1, 0, 0, 130, 1 },
+			new[] { 2, 1, 1, 0, 0, 117, 3 }, new[] { 2, 0, 1, 1, 0, 117, 1 }, new[] { 3, 0, 0, 1, 0, 100, 4 },
+			new[] { 3, 0, 0, 1, 0, 130, 2 }, new[] { 3, 0, 1, 1, 0, 117, 4 }, new[] { 3, 0, 0, 1, 1, 117, 2 }, new[] { 4, 0, 0, 0, 1, 117, 3 } };
+		foreach (int[] c in cases)
+		{
+			c2.SetRowCar2(c[0]);
+			Values.isTriggering1 = c[1] == 1;
+			Values.isTriggering2 = c[2] == 1;
+			Values.isTriggering3 = c[3] == 1;
+			Values.isTriggering4 = c[4] == 1;
+			Values.car2.transform.eulerAngles = new Vector3(0, c[5], 0);
+			Do("run 0.02");
+			Assert.Equal(c[6], c2.i);
+			Assert.Same(lanes[c[6] - 1], Values.car2.GetComponent<MouseCarController>().targets);
+		}
+	}
+
+	// The online race's result: kind 0 "time?0-100?100-200?500 m?top speed" fills the opponent's values; at the finish
+	// the race is counted once: won (+1000) when no time of the opponent has come, lost (-500) when it has.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void OnlineRaceCountedOnceWonOrLost(bool opponentFirst)
+	{
+		Do("click MainController.MultiPlayer", "remote 1 5", "remote 2 300?6000?1600?400?4500?0.3?7000?AWD?6?1?1",
+			"remote 3 1?0?0?1?0.5?0.5?0.5?1", "remote 4 0.2?0.2?20000?20000?0?0?1?1", "remote 6 3", "remote 7 0?0?1?1",
+			"hold gas", "run 12", "remote rolling", "remote ready");
+		Go();
+		Do("run 1");
+		string result = opponentFirst ? "0.8?4.5?2.25?0.8?150?2.25" : "5?4.5?2.25?5?150?2.25";
+		if (opponentFirst)
+		{
+			Do("remote 0 " + result);
+			Assert.Equal(0.8f, Values.TimeMultiRaceCarFinish);
+			Assert.Equal(4.5f, Values.MultiRaceCar100km);
+			Assert.Equal(2.25f, Values.MultiRaceCar200km);
+			Assert.Equal(0.8f, Values.MultiRaceCar500km);
+			Assert.Equal(150, Values.MultiRaceCarMaxSpeed);
+		}
+		Do("goto Finish500", "run 1.5");
+		Assert.Equal(20, Values.menuIndex);
+		Assert.False(PlayerPrefs.HasKey("best0_100")); // 100 km/h never reached: no 0-100 time
+		Assert.Contains(PhotonNetwork.sent, m => (string)m[0] == "receiveValueStr" && (int)m[1] == 0);
+		if (!opponentFirst)
+			Do("remote 0 " + result, "run 0.5");
+		Assert.Equal(1, Values.OnlineRaceCount);
+		Assert.Equal(opponentFirst ? 0 : 1, Values.OnlineRaceWin);
+		Assert.Equal(opponentFirst ? 1 : 0, Values.OnlineRaceLose);
+		Assert.Equal(opponentFirst ? 9500 : 11000, Values.money);
+		Assert.Equal(opponentFirst ? "Opponent: 0.80 s" : "Opponent: 5.00 s", Scene.Find("multiResult.time2").GetComponent<UILabel>().text);
+		Assert.Equal(opponentFirst ? "You lost!" : "You won!", Scene.Find("multiResult.result").GetComponent<UILabel>().text);
+	}
+}
