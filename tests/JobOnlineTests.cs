@@ -33,7 +33,14 @@ public class JobOnlineTests : Play
 		Opponent();
 		Assert.Equal(300, Values.car2.GetComponent<Drivetrain>().maxPower);
 		Assert.Equal(Drivetrain.Transmissions.AWD, Values.car2.GetComponent<Drivetrain>().transmission);
-		Do("hold gas", "run 12", "remote rolling", "remote ready", "run 38");
+		Do("hold gas", "run 12", "remote rolling", "remote ready", "run 5");
+		// the opponent's updates: it drives on at 100 km/h with its headlights on; ours go out with our pose
+		Vector3 at = Values.car2.transform.position;
+		Do("remote pose 100 0 0 2", "run 0.5");
+		Assert.InRange(Vector3.Distance(at, Values.car2.transform.position), 10, 18);
+		Assert.True(Values.car2.GetComponent<BrakeLights>().HLight.enabled);
+		Assert.Equal(Values.car.transform.position, Values.car.GetComponent<PhotonView>().WriteUpdate()[0]);
+		Do("run 33");
 		Assert.Equal(1, Values.OnlineRaceCount);
 		Do("remote 0 38.5?6.2?9.8?38.5?160?9.8");
 		Assert.Equal("Opponent: 38.50 s", Label("multiResult.time2"));

@@ -2,7 +2,7 @@
 using System.Reflection;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others }
 
 public class PunRPC : System.Attribute { }
 
@@ -17,23 +17,15 @@ public class PhotonView : MonoBehaviour
 		return component.GetComponent<PhotonView>();
 	}
 
-	// Runs the method on this GameObject's scripts at once when the targets take in this client; what would
-	// reach another client is added to PhotonNetwork.sent.
+	// What would reach the other client is added to PhotonNetwork.sent; with All the method also runs on this
+	// GameObject's scripts at once.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		bool here = target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered;
-		if (target == PhotonTargets.MasterClient)
-		{
-			here = PhotonNetwork.isMasterClient;
-		}
-		if (target != PhotonTargets.MasterClient || !here)
-		{
-			object[] message = new object[parameters.Length + 1];
-			message[0] = methodName;
-			parameters.CopyTo(message, 1);
-			PhotonNetwork.sent.Add(message);
-		}
-		if (here)
+		object[] message = new object[parameters.Length + 1];
+		message[0] = methodName;
+		parameters.CopyTo(message, 1);
+		PhotonNetwork.sent.Add(message);
+		if (target == PhotonTargets.All)
 		{
 			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
 			{

@@ -217,7 +217,6 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		// Child by name, or a path "a/b" of names.
@@ -241,9 +240,7 @@ namespace UnityEngine
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
-		public Vector3 TransformPoint(Vector3 v) { return localToWorldMatrix.MultiplyPoint3x4(v); }
 		public Vector3 InverseTransformPoint(Vector3 v) { return worldToLocalMatrix.MultiplyPoint3x4(v); }
-		public Vector3 TransformDirection(Vector3 v) { return rotation * v; }
 	}
 
 	public class YieldInstruction { }
