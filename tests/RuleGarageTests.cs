@@ -22,11 +22,7 @@ public class RuleGarageTests : Play
 	public void PurchaseRefusedWithoutMoneyOrFreeSlot()
 	{
 		PlayerPrefs.SetInt("money", 7999);
-		Do("restart", "click MainController.CarShop", "click SellCars.BuyCar");
-		Assert.Equal(1, Values.OkButtonIndex);
-		Assert.Equal("Not enough money!", Text("ok"));
-		Assert.True(Scene.Find("menu13").activeSelf);
-		Assert.Equal(7999, Values.money);
+		Refused(1, "Not enough money!", 7999);
 		Assert.Null(Values.cars[1]);
 		Values.UpdateMoney(1);
 		Do("click MainController.HideMenu2 13", "click SellCars.BuyCar");
@@ -35,11 +31,17 @@ public class RuleGarageTests : Play
 		for (int i = 2; i < 5; i++)
 			PlayerPrefs.SetInt("OIndex" + i, 0);
 		PlayerPrefs.SetInt("money", 50000);
+		Refused(2, "There is no free place in your garage.\nSell a car first.", 50000);
+	}
+
+	// After a restart with the saved money, buying the shop's first car is refused with this dialog.
+	void Refused(int okButtonIndex, string text, int money)
+	{
 		Do("restart", "click MainController.CarShop", "click SellCars.BuyCar");
-		Assert.Equal(2, Values.OkButtonIndex);
-		Assert.Equal("There is no free place in your garage.\nSell a car first.", Text("ok"));
+		Assert.Equal(okButtonIndex, Values.OkButtonIndex);
+		Assert.Equal(text, Text("ok"));
 		Assert.True(Scene.Find("menu13").activeSelf);
-		Assert.Equal(50000, Values.money);
+		Assert.Equal(money, Values.money);
 	}
 
 	// SellCar only while more than one car is owned (CarNumbers): a second car bought can be sold, then the last one not.
