@@ -379,7 +379,7 @@ public static class Scene
 		Material[] carMats = { Mat("brake"), Mat("brake2"), Mat("Body"), Mat("WMat"), Mat("old interier"), Mat("black"), Mat("Default-Material") };
 		for (int n = 0; n < 50; n++)
 		{
-			Car("car" + n, carMats, piece, sc.clutch, repair);
+			Car("car" + n, carMats, piece, repair);
 			Resources.Register(n.ToString(), Go(n.ToString(), Vector3.zero));
 			GameObject w = Go("w" + (n + 1), Vector3.zero);
 			Resources.Register(w.name, w);
@@ -405,7 +405,7 @@ public static class Scene
 	}
 
 	// A car: body, collider, COG, four wheels, the vehicle scripts, and a body whose meshes CombineChildren merges.
-	static void Car(string name, Material[] mats, Mesh mesh, GUITexture clutch, GUITexture repair)
+	static void Car(string name, Material[] mats, Mesh mesh, GUITexture repair)
 	{
 		GameObject car = Go(name, Vector3.zero);
 		Resources.Register(name, car);
