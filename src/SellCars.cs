@@ -91,7 +91,6 @@ public class SellCars : MonoBehaviour
 	public void Initialize ()
 	{
 		int lastCarInCarShop = PlayerPrefs.GetInt ("lastCarSellCar", 0);  
-		hideButtons ();
 		if (lastCarInCarShop + 1 == CarsNumber) {
 			mainControll.buttons [4].SetActive (true);
 		}
@@ -105,6 +104,7 @@ public class SellCars : MonoBehaviour
 			transform.LookAt(posToCreate[0]);
 			currentCarIndexToShow = 0;
 			indexPosToCreate = 0;
+			mainControll.buttons [3].SetActive (true);
 		} else if (lastCarInCarShop == CarsNumber - 1) {
 			carsForSell [lastCarInCarShop - 1] = Instantiate (Resources.Load (SC.CarOrder [lastCarInCarShop - 1].ToString (), typeof(GameObject))) as GameObject;
 			carsForSell [lastCarInCarShop] = Instantiate (Resources.Load (SC.CarOrder [lastCarInCarShop].ToString (), typeof(GameObject))) as GameObject;
@@ -122,6 +122,7 @@ public class SellCars : MonoBehaviour
 			transform.LookAt(posToCreate[indexes[lastCarInCarShop]]);
 			currentCarIndexToShow = lastCarInCarShop;
 		}
+		hideButtons ();
 		
 		poitToFolllow = (carsForSell [lastCarInCarShop].transform.position + transform.position) / 2f;
 		SetTable (lastCarInCarShop);

@@ -417,6 +417,9 @@ public class SetCar : MonoBehaviour
 		PlayerPrefs.DeleteKey("DW" + i);
 		PlayerPrefs.DeleteKey("TDR" + i);
 		PlayerPrefs.DeleteKey("IsManual" + i);
+		PlayerPrefs.DeleteKey("MaxGear" + i);
+		for(int g = 0; g < PlayerPrefs.GetInt("GearNumber", 9); g++)
+			PlayerPrefs.DeleteKey(g + "GearRatio" + i);
 		
 		PlayerPrefs.DeleteKey("CarWheel" + i);
 		
@@ -568,6 +571,7 @@ public class SetCar : MonoBehaviour
 		int index = PlayerPrefs.GetInt("OIndex" + Values.CurrentCarIndex);
 		setCarValues(CarOrder[index], Values.car);	
 		SaveCarValues();
+		saveTransmission(Values.car);
 		newEngine();
 		if(Values.hasTurbo == 0)
 		{
@@ -700,7 +704,7 @@ public class SetCar : MonoBehaviour
 		
 		
 		Dtrain.finalDriveRatio = PlayerPrefs.GetFloat("finalRatio" + Values.CurrentCarIndex, finalRatio);
-		MB.maxGear = PlayerPrefs.GetInt("MaxGear" + Values.CurrentCarIndex, 6);
+		MB.maxGear = PlayerPrefs.GetInt("MaxGear" + Values.CurrentCarIndex, MB.maxGear);
 		
 		SetTextures(this.car);
 	
@@ -2136,6 +2140,7 @@ public class SetCar : MonoBehaviour
 					
 					
 					Values.CurrentCarIndex = i;	
+					Values.wheelToSet = PlayerPrefs.GetInt("CarWheel" + i, Values.wheelToSet);
 					
 					c.GetComponent<MobileCarController>().Enabled = true;
 					MobileCarController mc = c.GetComponent<MobileCarController>();

@@ -24,6 +24,8 @@ public class JobTests : Play
 		Assert.NotNull(Values.cars[1]);
 		Assert.Same(Values.cars[1], Values.car);
 		Assert.Equal("rim7", Values.car.GetComponent<Axles>().rearAxle.rightWheel.model.transform.GetChild(0).name);
+		Do("click SetCar.PrevCar", "click SetCar.SaveColors");
+		Assert.Equal(45, PlayerPrefs.GetInt("CarWheel0"));
 	}
 
 	[Fact]
@@ -40,12 +42,18 @@ public class JobTests : Play
 	[Fact]
 	public void J3_CarShopBrowsesTheCarsWithTheirStats()
 	{
-		GameObject previous = Cam<MainController>().buttons[4];
+		GameObject previous = Cam<MainController>().buttons[4], next = Cam<MainController>().buttons[3];
 		Do("click MainController.CarShop");
 		Assert.False(previous.activeSelf);
 		Do("click SellCars.NextCar");
 		Assert.Contains("220hp\n310Nm\nGears:5\nRWD\nAuto\nMass:1700\nCd:0.39\nTurbo:1", Label("labelCarChar"));
 		Assert.True(previous.activeSelf);
+		for (int k = 1; k < 49; k++)
+			Do("click SellCars.NextCar");
+		Assert.False(next.activeSelf);
+		Do("click MainController.Back", "click MainController.CarShop");
+		Assert.True(next.activeSelf);
+		Assert.False(previous.activeSelf);
 	}
 
 	[Fact]
@@ -55,6 +63,7 @@ public class JobTests : Play
 		Assert.Equal(10000 - 9000, Values.money);
 		Assert.Equal("car37", Values.cars[1].name);
 		Assert.Same(Values.cars[1], Values.car);
+		Assert.Equal(5, Values.car.GetComponent<MobileCarController>().maxGear);
 		Assert.Equal(0, Values.menuIndex);
 	}
 
@@ -63,7 +72,7 @@ public class JobTests : Play
 	{
 		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar", "click SetCar.SellCar", "run 0.1");
 		Assert.Null(Values.cars[1]);
-		Assert.False(PlayerPrefs.HasKey("OIndex1"));
+		Assert.False(PlayerPrefs.HasKey("OIndex1") || PlayerPrefs.HasKey("MaxGear1") || PlayerPrefs.HasKey("2GearRatio1"));
 		Assert.Same(Values.cars[0], Values.car);
 	}
 
@@ -71,11 +80,13 @@ public class JobTests : Play
 	public void J6_TuningIsKeptAndResetToStock()
 	{
 		Values.car.GetComponent<Drivetrain>().maxPower = 300; // as a tuning menu does
-		Do("click SetCar.SaveCarValues", "restart");
+		Values.car.GetComponent<Drivetrain>().transmission = Drivetrain.Transmissions.FWD;
+		Do("click SetCar.SaveCarValues", "click SetCar.saveTransmission car44", "restart");
 		Assert.Equal(300, Values.car.GetComponent<Drivetrain>().maxPower);
-		Do("click SetCar.ResetToStock");
+		Assert.Equal(Drivetrain.Transmissions.FWD, Values.car.GetComponent<Drivetrain>().transmission);
+		Do("click SetCar.ResetToStock", "restart");
 		Assert.Equal(190, Values.car.GetComponent<Drivetrain>().maxPower);
-		Assert.Equal(190, PlayerPrefs.GetFloat("maxPower0"));
+		Assert.Equal(Drivetrain.Transmissions.RWD, Values.car.GetComponent<Drivetrain>().transmission);
 	}
 
 	[Fact]
@@ -98,6 +109,7 @@ public class JobTests : Play
 			Assert.Equal("rim12", w.model.transform.GetChild(0).name);
 		Assert.Equal(180, a.frontAxle.leftWheel.model.transform.GetChild(0).eulerAngles.y, 1);
 		Assert.Equal(0, a.frontAxle.rightWheel.model.transform.GetChild(0).eulerAngles.y, 1);
+		Assert.True(a.rearAxle.leftWheel.width > a.frontAxle.leftWheel.width);
 	}
 
 	[Fact]

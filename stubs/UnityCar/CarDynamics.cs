@@ -33,6 +33,10 @@ public class CarDynamics : MonoBehaviour
 
 	public void SetWheelsParams()
 	{
+		Axles axles = GetComponent<Axles>();
+		foreach (Axle axle in new[] { axles.frontAxle, axles.rearAxle })
+			foreach (Wheel wheel in axle.wheels)
+				wheel.forwardGripFactor = axle.forwardGripFactor;
 	}
 }
 
