@@ -276,7 +276,7 @@ public static class Scene
 			racing.materials[i] = Mat("light" + i);
 		racing.FinishLabel = Results("FinishLabel", m[20]);
 		racing.restartButton = Go("restartButton", Vector3.zero, m[20]);
-		wired["restartButton"] = () => mc.RaceWithAI(Values.PlaceToRace);
+		wired["restartButton"] = mc.RestartRace;
 		racing.timerLabel = Label("timer", m[10]).gameObject;
 		Transform[] ends = new Transform[8];
 		for (int i = 0; i < 4; i++)

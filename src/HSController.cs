@@ -236,6 +236,11 @@ public class HSController : MonoBehaviour
 	//send player current room to server room
 	IEnumerator SetPlayerCurrentRoom2(string roomName)
 	{
+		//on a first join the id is still on its way from AddName
+		while(Values.PlayerID == 0)
+		{
+			yield return null;
+		}
 		string setNameURL2 = string.Empty;
 		setNameURL2 = PlayerDataControlURL + "?id=" + WWW.EscapeURL(Values.PlayerID.ToString()) + "&PlayerCurrentRoom=" + WWW.EscapeURL(roomName) + "&Index=2";
 		

@@ -48,6 +48,9 @@ public class MainController : MonoBehaviour
 		Values.money = PlayerPrefs.GetInt("money", 10000);
 		Values.steering = PlayerPrefs.GetInt("steering", 0);
 		Values.PlayerName = PlayerPrefs.GetString("PlayerName", "");
+		Values.OnlineRaceWin = PlayerPrefs.GetInt("OnlineRaceWin", 0);
+		Values.OnlineRaceLose = PlayerPrefs.GetInt("OnlineRaceLose", 0);
+		Values.OnlineRaceCount = PlayerPrefs.GetInt("OnlineRaceCount", 0);
 		Values.raceMode = 0;
 		Values.CarOnGarage = true;
 		showMenu(0);
@@ -253,6 +256,19 @@ public class MainController : MonoBehaviour
 		// both cars roll to the stop line
 		carController.state = 2;
 		Values.car2.GetComponent<MouseCarController>().state = 2;
+	}
+
+	// the finish menu's restart: the race just run, again (against the AI at the same distance, or online)
+	public void RestartRace()
+	{
+		if (Values.raceMode == -2)
+		{
+			RaceWithAI(Values.PlaceToRace);
+		}
+		else
+		{
+			racing.RestartMultiRacing();
+		}
 	}
 
 	public void CarShop()

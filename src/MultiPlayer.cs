@@ -23,7 +23,8 @@ public class MultiPlayer : Photon.MonoBehaviour {
 		PhotonNetwork.ConnectUsingSettings("1.0");
 		PhotonNetwork.CreateRoom(Values.PlayerName);
 		GetComponent<HSController>().SetPlayerCurrentRoom(Values.PlayerName);
-		SC.initilize(Values.car.GetComponent<MobileCarController>().carID, true);
+		// the player's car joins the room: its updates go out from now on
+		Values.car.GetComponent<PhotonView>().isMine = true;
 		// The one who joins sends first; the master answers when the setup has arrived.
 		if (!PhotonNetwork.isMasterClient)
 		{

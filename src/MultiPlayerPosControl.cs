@@ -58,8 +58,6 @@ public class MultiPlayerPosControl : MonoBehaviour, IPunObservable {
 			correctPos += currentVelocity * Time.deltaTime;
 			transform.position = Vector3.Lerp(transform.position + currentVelocity * Time.deltaTime, correctPos, Time.deltaTime * koff);
 			transform.rotation = Quaternion.Slerp(transform.rotation, correctRot, Time.deltaTime * koff2);
-			// The opponent's controllers are off, so its lights take the value here.
-			mb.HornOrHeadLights = HornOrHeadLights;
 		}
 	}
 

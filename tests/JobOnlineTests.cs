@@ -1,4 +1,7 @@
 // One test per job that talks to the web server stand-in (started by Play on a free port).
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -34,12 +37,14 @@ public class JobOnlineTests : Play
 		Assert.Equal(300, Values.car2.GetComponent<Drivetrain>().maxPower);
 		Assert.Equal(Drivetrain.Transmissions.AWD, Values.car2.GetComponent<Drivetrain>().transmission);
 		Do("hold gas", "run 12", "remote rolling", "remote ready", "run 5");
-		// the opponent's updates: it drives on at 100 km/h with its headlights on; ours go out with our pose
+		// the opponent's updates: it drives on at 100 km/h, steering, with its headlights on; ours go out with our pose
 		Vector3 at = Values.car2.transform.position;
-		Do("remote pose 100 0 0 2", "run 0.5");
+		Do("remote pose 100 0.6 0 2", "run 0.5");
 		Assert.InRange(Vector3.Distance(at, Values.car2.transform.position), 10, 18);
+		Assert.Equal(0.6f, Values.car2.GetComponent<CarController>().steerInput);
 		Assert.True(Values.car2.GetComponent<BrakeLights>().HLight.enabled);
-		Assert.Equal(Values.car.transform.position, Values.car.GetComponent<PhotonView>().WriteUpdate()[0]);
+		Assert.InRange(Vector3.Distance(Values.car.transform.position, (Vector3)Values.car.GetComponent<PhotonView>().written[0]), 0, 1);
+		Assert.Null(Values.car2.GetComponent<PhotonView>().written);
 		Do("run 33");
 		Assert.Equal(1, Values.OnlineRaceCount);
 		Do("remote 0 38.5?6.2?9.8?38.5?160?9.8");
@@ -68,6 +73,7 @@ public class JobOnlineTests : Play
 	public void J17_LeaderboardAndMoneyToAFriend()
 	{
 		Join("Eve");
+		Assert.Equal(new Dictionary<int, string> { [1] = "Eve" }, typeof(ScoreServer).GetField("rooms", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server));
 		Do("click MainController.MainMenuOpen", "click MainController.RaceWithAI 0", "hold gas", "run 22", "touch up", "run 4", "touch up", "run 4", "touch up", "run 20", "release gas");
 		Do("click HSController.ShowLeaderboards", "run 0.2");
 		Assert.Equal("Eve", Label("leaderboard0").Trim());
@@ -88,7 +94,8 @@ public class JobOnlineTests : Play
 		Do("click SetCar.LoadInterier", "click MainController.HideMenu2 14", "run 0.2");
 		Assert.NotNull(Values.car.transform.Find("interior44(Clone)"));
 		Do("restart", "run 0.2");
-		Assert.NotNull(Values.car.transform.Find("interior44(Clone)"));
+		Join("Ida");
+		Assert.Single(Values.car.transform.Cast<Transform>(), t => t.name == "interior44(Clone)");
 	}
 
 	[Fact]

@@ -45,6 +45,18 @@ public class RuleOnlineTests : Play
 		Assert.Equal(string.Join("\n", lines), Text("chatFullText"));
 		Assert.Equal("line 10", Text("chatHidenText"));
 	}
+
+	// Joining leaves the player's car as it was: its painted rims (also sent to the opponent), and ResetCog back to the
+	// model's centre of gravity.
+	[Fact]
+	public void JoiningLeavesThePlayersCarAsItWas()
+	{
+		Do("set CollorPickerWheel 1 1 0", "click MainController.CogEditor", "set COGIcon 180 -90", "click SetCar.COGChanged",
+			"click MainController.MultiPlayer", "remote 1 5", "remote 6 3", "remote 7 0?0?1?1", "click SetCar.ResetCog");
+		Assert.Equal(new Color(1, 1, 0, 1), Values.car.GetComponent<BrakeLights>().WheelMaterial.color);
+		Assert.Contains(PhotonNetwork.sent, m => (int)m[1] == 7 && (string)m[2] == "1?1?0?1");
+		Assert.Equal(new Vector3(0, .3f, .1f), Values.car.GetComponent<CarDynamics>().centerOfMass.localPosition);
+	}
 }
 
 public class RuleServerTests : Play

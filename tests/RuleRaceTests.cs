@@ -189,13 +189,16 @@ public class RuleRaceTests : Play
 	}
 
 	// The online race's result: kind 0 "time?0-100?100-200?500 m?top speed" fills the opponent's values; at the finish
-	// the race is counted once: won (+1000) when no time of the opponent has come, lost (-500) when it has.
+	// the race is counted once, on top of the counts saved before the start: won (+1000) when no time of the opponent
+	// has come, lost (-500) when it has. Restart runs the online race again.
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
 	public void OnlineRaceCountedOnceWonOrLost(bool opponentFirst)
 	{
-		Do("click MainController.MultiPlayer", "remote 1 5", "remote 2 300?6000?1600?400?4500?0.3?7000?AWD?6?1?1",
+		foreach (string count in new[] { "OnlineRaceWin", "OnlineRaceLose", "OnlineRaceCount" })
+			PlayerPrefs.SetInt(count, 2);
+		Do("restart", "click MainController.MultiPlayer", "remote 1 5", "remote 2 300?6000?1600?400?4500?0.3?7000?AWD?6?1?1",
 			"remote 3 1?0?0?1?0.5?0.5?0.5?1", "remote 4 0.2?0.2?20000?20000?0?0?1?1", "remote 6 3", "remote 7 0?0?1?1",
 			"hold gas", "run 12", "remote rolling", "remote ready");
 		Go();
@@ -216,11 +219,14 @@ public class RuleRaceTests : Play
 		Assert.Contains(PhotonNetwork.sent, m => (string)m[0] == "receiveValueStr" && (int)m[1] == 0);
 		if (!opponentFirst)
 			Do("remote 0 " + result, "run 0.5");
-		Assert.Equal(1, Values.OnlineRaceCount);
-		Assert.Equal(opponentFirst ? 0 : 1, Values.OnlineRaceWin);
-		Assert.Equal(opponentFirst ? 1 : 0, Values.OnlineRaceLose);
+		Assert.Equal(3, Values.OnlineRaceCount);
+		Assert.Equal(opponentFirst ? 2 : 3, Values.OnlineRaceWin);
+		Assert.Equal(opponentFirst ? 3 : 2, Values.OnlineRaceLose);
 		Assert.Equal(opponentFirst ? 9500 : 11000, Values.money);
 		Assert.Equal(opponentFirst ? "Opponent: 0.80 s" : "Opponent: 5.00 s", Scene.Find("multiResult.time2").GetComponent<UILabel>().text);
 		Assert.Equal(opponentFirst ? "You lost!" : "You won!", Scene.Find("multiResult.result").GetComponent<UILabel>().text);
+		Do("click restartButton");
+		Assert.Equal(4, Values.raceMode);
+		Assert.True(Values.car2.GetComponent<MobileCarController>().onLineCar);
 	}
 }

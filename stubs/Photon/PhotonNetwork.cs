@@ -33,6 +33,7 @@ public static class PhotonNetwork
 		if (view)
 		{
 			view.instantiationData = data;
+			view.isMine = true;
 		}
 		return go;
 	}

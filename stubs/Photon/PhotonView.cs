@@ -11,6 +11,12 @@ public struct PhotonMessageInfo { }
 public class PhotonView : MonoBehaviour
 {
 	public object[] instantiationData;
+	// isMine: this client's own object, whose updates it writes (what it instantiates, or what the game joins to the
+	// room); the other player's objects are only read. written: the last update written.
+	public bool isMine;
+	public object[] written;
+	const float SendInterval = 0.1f; // the service's send rate, ten updates a second
+	float sinceSent;
 
 	public static PhotonView Get(Component component)
 	{
@@ -50,6 +56,17 @@ public class PhotonView : MonoBehaviour
 		PhotonStream stream = new PhotonStream(true, null);
 		Serialize(stream);
 		return stream.ToArray();
+	}
+
+	// The network's part: while in a room, this client's objects write their update at the send rate.
+	void Update()
+	{
+		sinceSent += Time.deltaTime;
+		if (PhotonNetwork.inRoom && isMine && sinceSent >= SendInterval)
+		{
+			sinceSent = 0;
+			written = WriteUpdate();
+		}
 	}
 
 	void Serialize(PhotonStream stream)

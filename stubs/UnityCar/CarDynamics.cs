@@ -13,13 +13,14 @@ public class CarDynamics : MonoBehaviour
 			centerOfMass = transform.FindChild("COG");
 	}
 
-	// "mobile" or "mouse" enables that controller and disables the other; anything else ("external", "axis") disables both.
+	// "mobile" or "mouse" enables that controller and disables the other; "external" (the online car, the parked cars:
+	// input from outside the touch HUD) keeps the mobile one running as well; "axis" disables both.
 	public void SetController(string controller)
 	{
 		MobileCarController mobile = GetComponent<MobileCarController>();
 		MouseCarController mouse = GetComponent<MouseCarController>();
 		if (mobile)
-			mobile.enabled = controller == "mobile";
+			mobile.enabled = controller == "mobile" || controller == "external";
 		if (mouse)
 			mouse.enabled = controller == "mouse";
 	}
