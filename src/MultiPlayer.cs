@@ -24,7 +24,7 @@ public class MultiPlayer : Photon.MonoBehaviour {
 		PhotonNetwork.CreateRoom(Values.PlayerName);
 		GetComponent<HSController>().SetPlayerCurrentRoom(Values.PlayerName);
 		// the player's car joins the room: its updates go out from now on
-		Values.car.GetComponent<PhotonView>().isMine = true;
+		Values.car.GetComponent<PhotonView>().viewID = PhotonNetwork.AllocateViewID();
 		// The one who joins sends first; the master answers when the setup has arrived.
 		if (!PhotonNetwork.isMasterClient)
 		{

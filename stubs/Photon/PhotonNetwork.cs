@@ -9,6 +9,13 @@ public static class PhotonNetwork
 	// What this client sent to the others, one { method name, arguments... } per RPC; nobody receives it here.
 	public static List<object[]> sent = new List<object[]>();
 
+	static int lastViewID;
+
+	public static int AllocateViewID()
+	{
+		return ++lastViewID;
+	}
+
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
 		connected = true;
@@ -33,7 +40,7 @@ public static class PhotonNetwork
 		if (view)
 		{
 			view.instantiationData = data;
-			view.isMine = true;
+			view.viewID = AllocateViewID();
 		}
 		return go;
 	}

@@ -11,9 +11,9 @@ public struct PhotonMessageInfo { }
 public class PhotonView : MonoBehaviour
 {
 	public object[] instantiationData;
-	// isMine: this client's own object, whose updates it writes (what it instantiates, or what the game joins to the
-	// room); the other player's objects are only read. written: the last update written.
-	public bool isMine;
+	// A view id given by this client (PhotonNetwork.Instantiate, or the game with AllocateViewID) makes the object this
+	// client's own: it writes its updates; the other player's objects are only read. written: the last update written.
+	public int viewID;
 	public object[] written;
 	const float SendInterval = 0.1f; // the service's send rate, ten updates a second
 	float sinceSent;
@@ -62,7 +62,7 @@ public class PhotonView : MonoBehaviour
 	void Update()
 	{
 		sinceSent += Time.deltaTime;
-		if (PhotonNetwork.inRoom && isMine && sinceSent >= SendInterval)
+		if (PhotonNetwork.inRoom && viewID != 0 && sinceSent >= SendInterval)
 		{
 			sinceSent = 0;
 			written = WriteUpdate();
