@@ -155,6 +155,8 @@ public class MainController : MonoBehaviour
 		Values.car2Finished = false;
 		Values.WaitingForCar2 = false;
 		GetComponent<TrafficControl>().CancelInvoke("InstantiateTrafficCar2");
+		SC.CancelInvoke("ResetBoolIsToRoadPressed"); // toRoad's pending move back to the road (in a race)
+		Values.isToRoadPressed = false;
 		if (Values.car2)
 		{
 			Destroy(Values.car2);
@@ -168,6 +170,7 @@ public class MainController : MonoBehaviour
 		Values.CarOnGarage = true;
 		Values.showSteeringWheel = false;
 		Values.show_dash = false;
+		Time.timeScale = 1;
 		showMenu(0);
 		carBody.velocity = Vector3.zero;
 		carBody.angularVelocity = Vector3.zero;
@@ -177,6 +180,7 @@ public class MainController : MonoBehaviour
 	public void Pause()
 	{
 		PrevMenuIndex = Values.menuIndex;
+		Time.timeScale = 0;
 		showMenu(15);
 	}
 
@@ -184,6 +188,7 @@ public class MainController : MonoBehaviour
 	{
 		if (Values.menuIndex == 15) // from the pause menu back to the drive or the race
 		{
+			Time.timeScale = 1;
 			showMenu(PrevMenuIndex);
 			return;
 		}
@@ -223,6 +228,7 @@ public class MainController : MonoBehaviour
 		SpawnCar();
 		DriveCar();
 		carController.isComp = false;
+		carController.state = 3; // driving: state 1, the garage hold, would clear the auto reverse
 		CT.Pointer.gameObject.SetActive(false);
 		SC.GUIset(-1);
 		SC.CreateDrifterCars();

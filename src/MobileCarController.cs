@@ -622,7 +622,7 @@ public class MobileCarController : CarController {
 			if (!Mathf.Approximately(0, steeringWheelsteerAngle)) {
 				// The return speed scales with car speed (velo 10 gives 200 degrees per second),
 				// so a stopped car leaves the wheel where it was released.
-				steeringWheelResetPosSpeed = drivetrain.velo * 20;
+				steeringWheelResetPosSpeed = Mathf.Abs(drivetrain.velo) * 20;
 				float move = steeringWheelResetPosSpeed * Time.deltaTime;
 				// If this frame's step would overshoot zero, the wheel snaps to zero instead of
 				// oscillating around it.

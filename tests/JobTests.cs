@@ -122,6 +122,16 @@ public class JobTests : Play
 		Assert.True(Kmh() < fast / 2, "speed after braking " + Kmh());
 		Do("touch 280,449 0.3 100,-100"); // the steering wheel drawn at 120..440 x 189..509 px turned right
 		Assert.True(Values.car.GetComponent<CarController>().steerInput > .2f);
+		Do("hold brake", "run 3", "release brake"); // at a stop the brake backs the car up
+		Assert.True(Kmh() < -10, "speed " + Kmh());
+		Do("touch 280,449 0.3 100,-100", "run 1"); // released in reverse, the wheel comes back to centre
+		Assert.Equal(0, Values.car.GetComponent<MobileCarController>().steeringWheelsteerAngle);
+		Do("touch pause");
+		Vector3 at = Values.car.transform.position;
+		Do("run 2");
+		Assert.Equal(at, Values.car.transform.position);
+		Do("click MainController.Back", "run 0.1");
+		Assert.NotEqual(at, Values.car.transform.position);
 	}
 
 	[Fact]
@@ -133,6 +143,9 @@ public class JobTests : Play
 		Do("goto water");
 		Assert.Equal("After the shower...", Values.StringMessage);
 		Assert.True(Vector3.Distance(Cam<MainController>().spawnPoint.position, Values.car.transform.position) < 1);
+		Do("touch pause", "click MainController.MainMenuOpen", "click MainController.RaceWithAI 0", "goto water", "run 1.5");
+		Assert.Equal(0, Values.menuIndex); // water in a race: the main menu, the car left at its garage place
+		Assert.True(Vector3.Distance(Cam<MainController>().mainMenuCarPos[0], Values.car.transform.position) < 2);
 	}
 
 	[Fact]

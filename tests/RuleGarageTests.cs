@@ -110,8 +110,8 @@ public class RuleGarageTests : Play
 		Assert.Equal(13000, Values.money);
 	}
 
-	// Free drive: "Time for Ads.." once 80 s of it have passed, the ad 2 s later; the next after 160 s, then 240 s; time
-	// in the pause menu does not count. Half-second frames: the ad timer only adds up Time.deltaTime.
+	// Free drive: "Time for Ads.." once 80 s of it have passed, the ad 2 s later; the next after 160 s, then 240 s; the
+	// pause menu stops game time. Half-second frames: the ad timer only adds up Time.deltaTime.
 	[Fact]
 	public void TimedAdsAfter80Then160Then240Seconds()
 	{
@@ -128,14 +128,14 @@ public class RuleGarageTests : Play
 				Do("click MainController.Back");
 			}
 			int shown = Shows(1);
-			while (Shows(1) == shown && Time.time < start + 1000)
+			for (int k = 0; Shows(1) == shown && k < 2000; k++)
 				Frame.Step(0.5f);
 			at[n] = Time.time;
 		}
 		Assert.Equal("Time for Ads..", Values.StringMessage);
 		Assert.InRange(at[0] - start, 81.5f, 83);
 		Assert.InRange(at[1] - at[0], 159.5f, 161.5f);
-		Assert.InRange(at[2] - at[1], 339.5f, 341.5f);
+		Assert.InRange(at[2] - at[1], 239.5f, 241.5f);
 		Assert.Equal(0, Shows(2));
 	}
 

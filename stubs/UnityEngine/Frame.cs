@@ -40,8 +40,10 @@ namespace UnityEngine
 		public static void Step(float dt)
 		{
 			stepCount++;
-			Time.deltaTime = Time.fixedDeltaTime = dt;
-			Time.now += dt;
+			// Game time runs at Time.timeScale; at 0 (a pause) it stands still and, as in the engine, no fixed step runs.
+			Time.fixedDeltaTime = dt;
+			Time.deltaTime = dt * Time.timeScale;
+			Time.now += Time.deltaTime;
 			Input.BeginStep();
 			for (int n = 0; n < 10; n++)
 			{
@@ -54,8 +56,11 @@ namespace UnityEngine
 					if (Call(mb, "Start") is IEnumerator e) mb.StartCoroutine(e);
 				}
 			}
-			Broadcast("FixedUpdate");
-			Physics.Step(dt);
+			if (Time.timeScale > 0)
+			{
+				Broadcast("FixedUpdate");
+				Physics.Step(Time.deltaTime);
+			}
 			Broadcast("Update");
 			RunInvokes();
 			foreach (Coroutine c in coroutines.ToArray())
@@ -82,6 +87,7 @@ namespace UnityEngine
 			Resources.registry.Clear();
 			Physics.Reset();
 			Time.now = 0;
+			Time.timeScale = 1;
 			Time.deltaTime = Time.fixedDeltaTime = 0.02f;
 			Input.Reset();
 			GUI.matrix = Matrix4x4.identity;
@@ -306,6 +312,7 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; } = 0.02f;
 		public static float fixedDeltaTime { get; internal set; } = 0.02f;
+		public static float timeScale { get; set; } = 1;
 		// Kept in double; a due time within 1e-4 s counts as reached, so float steps add up as expected.
 		internal static double now;
 		public static float time { get { return (float)now; } }
