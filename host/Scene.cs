@@ -16,7 +16,7 @@ public static class Scene
 	static readonly Quaternion Yaw = Quaternion.Euler(0, 117, 0);
 	static readonly Vector3 S0 = new Vector3(0, 116.5f, 0), D = Yaw * Vector3.forward, R = Yaw * Vector3.right;
 	const int Points = 261; // a waypoint every 10 m: 2600 m
-	static readonly float[] Lanes = { -6, -2, 2, 6 }; // rows 1..4; 4 m apart, so box bounds of cars in next lanes do not touch
+	static readonly float[] Lanes = { 9, 3, -3, -9 }; // rows 1..4, a higher row to the left; 6 m apart, so the cars' world-axis boxes (4.4 x 3.4 m) in next lanes do not touch
 
 	public static void Build(string baseUrl)
 	{
@@ -132,7 +132,7 @@ public static class Scene
 		GameObject line = Go(name + "Line", Road(i, 0));
 		line.transform.rotation = Yaw;
 		foreach (float lane in perLane ? Lanes : new float[] { 0 })
-			Trigger(name, new Vector3(lane, 0, 0), new Vector3(perLane ? 3 : 18, 4, 1), line);
+			Trigger(name, new Vector3(lane, 0, 0), new Vector3(perLane ? 3 : 24, 4, 1), line);
 		return line;
 	}
 
@@ -294,7 +294,7 @@ public static class Scene
 			rows[i] = Trigger("row" + (i + 1), S0, new Vector3(1, 2, 1)).transform;
 			rows[i].gameObject.AddComponent<TrigerSript>().row = i + 1;
 		}
-		c2.row1Trigger = rows[0]; c2.row2Trigger = rows[1]; c2.row3Trigger = rows[2]; c2.row4Trigger = rows[3];
+		c2.row1Trigger = rows[0]; c2.row2Trigger = rows[2]; c2.row3Trigger = rows[1]; c2.row4Trigger = rows[3]; // Car2Controller puts row2Trigger on row 3's lane
 
 		// online, shop, chat, ads, camera joystick
 		hs.addScoreURL = url + "addscore?";

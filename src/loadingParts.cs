@@ -61,10 +61,8 @@ public class loadingParts : MonoBehaviour {
 		}
 	}
 	public static void destroyGarage(){
-		if(garage)
-		{		
-			Destroy (garage);
-		}
+		Transform pos = partPosition [3];
+		pos.gameObject.SetActive (false);
 	}
 	public static void loadBridge(){
 		Transform pos = partPosition [1];

@@ -194,9 +194,10 @@ public class JobTests : Play
 	{
 		Do("click loadingParts.loadTerrain");
 		Assert.Equal(loadingParts.partPosition[2].position, loadingParts.terrain.transform.position);
-		Do("click loadingParts.destroyTerrain", "click loadingParts.destroyCity");
+		Do("click loadingParts.destroyTerrain", "click loadingParts.destroyCity", "click loadingParts.destroyGarage");
 		Assert.False(loadingParts.terrain);
 		Assert.False(Scene.Find("cityPart").activeSelf);
+		Assert.False(Scene.Find("garagePart").activeSelf);
 		Assert.False(loadingParts.isEmpty(new Vector3(-200, 117, 200), new Vector3(4, 2, 6), Vector3.zero));
 		Assert.True(loadingParts.isEmpty(new Vector3(-230, 117, 200), new Vector3(4, 2, 6), Vector3.zero));
 	}

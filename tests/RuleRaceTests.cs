@@ -141,24 +141,71 @@ public class RuleRaceTests : Play
 	}
 
 	// The AI's row triggers mark a traffic car in their row (Values.isTriggering1..4) only once the race runs; a traffic
-	// car leaving clears the mark.
+	// car leaving clears the mark. Each trigger stands on its row's lane, where Car2Controller puts it, ahead of the AI.
 	[Fact]
 	public void RowTriggersMarkTrafficOnlyInTheRace()
 	{
 		Do("click MainController.RaceWithAI 0", "click TrafficControl.InstantiateTrafficCar 1 1000");
-		Transform traffic = Traffic()[0].transform, row1 = Cam<Car2Controller>().row1Trigger;
-		traffic.position = row1.position;
+		Transform traffic = Traffic()[0].transform;
+		Car2Controller c2 = Cam<Car2Controller>();
+		traffic.position = c2.row1Trigger.position;
 		Do("run 0.02");
 		Assert.False(Values.isTriggering1);
 		traffic.position += traffic.forward * 1000;
 		Do("hold gas");
 		Go();
-		traffic.position = row1.position;
-		Do("run 0.02");
-		Assert.True(Values.isTriggering1);
-		traffic.position += traffic.forward * 100;
-		Do("run 0.02");
-		Assert.False(Values.isTriggering1);
+		CreatTraffic ct = Cam<CreatTraffic>();
+		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+		for (int row = 1; row <= 4; row++)
+		{
+			traffic.position = lanes[row - 1][c2.current_Index + c2.toAdd];
+			Do("run 0.02");
+			Assert.Equal(new[] { row == 1, row == 2, row == 3, row == 4 }, new[] { Values.isTriggering1, Values.isTriggering2, Values.isTriggering3, Values.isTriggering4 });
+			traffic.position += traffic.forward * 100;
+			Do("run 0.02");
+			Assert.False(Values.isTriggering1 || Values.isTriggering2 || Values.isTriggering3 || Values.isTriggering4);
+		}
+	}
+
+	// Cars in neighbouring lanes do not touch: the player's car, in its row, passes traffic cars in the rows on both
+	// sides without being stopped.
+	[Fact]
+	public void TrafficInTheNextLanesIsPassed()
+	{
+		Do("click MainController.RaceWithAI 0", "hold gas");
+		Go();
+		Do("run 4");
+		TrafficControl tc = Cam<TrafficControl>();
+		Transform car = Values.car.transform;
+		float s = Vector3.Dot(car.position - tc.From1.position, (tc.to1.position - tc.From1.position).normalized);
+		int row = Values.car.GetComponent<MobileCarController>().currentRow, n = Values.CreatedTrafficCarNumber;
+		List<Transform> traffic = new List<Transform>();
+		foreach (int next in new[] { row - 1, row + 1 })
+		{
+			Do(string.Format(CultureInfo.InvariantCulture, "click TrafficControl.InstantiateTrafficCar {0} {1}", next, s + 30));
+			traffic.Add(tc.createdObj.transform);
+		}
+		Assert.Equal(n + 2, Values.CreatedTrafficCarNumber);
+		Do("run 6");
+		Assert.All(traffic, t => Assert.True(Vector3.Dot(t.position - car.position, car.forward) < -5));
+		Assert.True(Values.car.GetComponent<Drivetrain>().velo * 3.6f > 60);
+	}
+
+	// The lane buttons (follow-one-row mode, in the race): left takes the car a row up, which lies to its left; right a
+	// row down, to its right.
+	[Fact]
+	public void LaneButtonsMoveTheCarThatWay()
+	{
+		Do("click MainController.RaceWithAI 1", "hold gas");
+		Go();
+		Do("run 3");
+		Transform car = Values.car.transform;
+		Vector3 right = car.right, start = car.position;
+		Do("touch left", "run 3");
+		Assert.True(Vector3.Dot(car.position - start, right) < -2);
+		start = car.position;
+		Do("touch right", "touch right", "run 3");
+		Assert.True(Vector3.Dot(car.position - start, right) > 4);
 	}
 
 	// The AI car's lane (Car2Controller, during the race): a marked row moves it to a free one; from row 2 or 3 with both
