@@ -16,7 +16,7 @@ public static class Scene
 	static readonly Quaternion Yaw = Quaternion.Euler(0, 117, 0);
 	static readonly Vector3 S0 = new Vector3(0, 116.5f, 0), D = Yaw * Vector3.forward, R = Yaw * Vector3.right;
 	const int Points = 261; // a waypoint every 10 m: 2600 m
-	static readonly float[] Lanes = { 9, 3, -3, -9 }; // rows 1..4, a higher row to the left; 6 m apart, so the cars' world-axis boxes (4.4 x 3.4 m) in next lanes do not touch
+	static readonly float[] Lanes = { 10.5f, 3.5f, -3.5f, -10.5f }; // rows 1..4, a higher row to the left; 7 m apart, so the cars' world-axis boxes (4.4 x 3.4 m) in next lanes do not touch, a car swaying 1 m too
 
 	public static void Build(string baseUrl)
 	{
@@ -132,7 +132,7 @@ public static class Scene
 		GameObject line = Go(name + "Line", Road(i, 0));
 		line.transform.rotation = Yaw;
 		foreach (float lane in perLane ? Lanes : new float[] { 0 })
-			Trigger(name, new Vector3(lane, 0, 0), new Vector3(perLane ? 3 : 24, 4, 1), line);
+			Trigger(name, new Vector3(lane, 0, 0), new Vector3(perLane ? 3 : 26, 4, 1), line);
 		return line;
 	}
 
