@@ -235,7 +235,6 @@ public class MainController : MonoBehaviour
 		CT.Pointer.gameObject.SetActive(false);
 		SC.GUIset(-1);
 		SC.CreateDrifterCars();
-		Values.isStartedTreeStates = true;
 		racing.TreeControllFreeDrive();
 	}
 
@@ -250,8 +249,6 @@ public class MainController : MonoBehaviour
 		Values.raceMode = -2;
 		Values.PlaceToRace = place;
 		Values.choosedRacing = -1;
-		Values.MoneyIfWin = 1000 * (place + 1);
-		Values.MoneyIfLose = 500 * (place + 1);
 		showMenu(10);
 		DriveCar();
 		SC.GUIset(10);

@@ -165,8 +165,6 @@ public class MultiPlayer : Photon.MonoBehaviour {
 		Values.raceMode = mode;
 		Values.PlaceToRace = place;
 		Values.LeftRightPos = leftRight;
-		Values.MoneyIfWin = 1000 * (place + 1);
-		Values.MoneyIfLose = 500 * (place + 1);
 		LoadMultiRace();
 	}
 

@@ -67,8 +67,8 @@ public static class Values
 	public static int raceMode; // -2 against the AI car, 0 free drive, 4 online with traffic, other > 0 online
 	public static int PlaceToRace; // 0 Finish500, 1 Finish1000, 2 and 3 Finish2000
 	public static int choosedRacing; // -1: the opponent is a copy of the player's car
-	public static int MoneyIfWin;
-	public static int MoneyIfLose;
+	public static int MoneyIfWin { get { return 1000 * (PlaceToRace + 1); } } // a race's prize, by its distance
+	public static int MoneyIfLose { get { return 500 * (PlaceToRace + 1); } }
 	public static bool RaceStarted;
 	public static bool start;
 	public static bool carFinished;

@@ -1,7 +1,7 @@
 // One test per job that talks to the web server stand-in (started by Play on a free port).
-using System.Collections.Generic;
+using System;
+using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +47,7 @@ public class JobOnlineTests : Play
 		Assert.Null(Values.car2.GetComponent<PhotonView>().written);
 		Do("run 33");
 		Assert.Equal(1, Values.OnlineRaceCount);
+		Assert.Equal(1, Values.OnlineRaceWin); // no time of the opponent's yet: won
 		Do("remote 0 38.5?6.2?9.8?38.5?160?9.8");
 		Assert.Equal("Opponent: 38.50 s", Label("multiResult.time2"));
 	}
@@ -72,8 +73,13 @@ public class JobOnlineTests : Play
 	[Fact]
 	public void J17_LeaderboardAndMoneyToAFriend()
 	{
+		TextWriter stdout = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
 		Join("Eve");
-		Assert.Equal(new Dictionary<int, string> { [1] = "Eve" }, typeof(ScoreServer).GetField("rooms", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server));
+		Console.SetOut(stdout);
+		Assert.Contains("playerdata?id=1&PlayerCurrentRoom=Eve&Index=2", printed.ToString()); // the room posted under the id
+		Assert.DoesNotContain("id=0&", printed.ToString());
 		Do("click MainController.MainMenuOpen", "click MainController.RaceWithAI 0", "hold gas", "run 22", "touch up", "run 4", "touch up", "run 4", "touch up", "run 20", "release gas");
 		Do("click HSController.ShowLeaderboards", "run 0.2");
 		Assert.Equal("Eve", Label("leaderboard0").Trim());

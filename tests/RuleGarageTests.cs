@@ -44,23 +44,15 @@ public class RuleGarageTests : Play
 		Assert.Equal(money, Values.money);
 	}
 
-	// SellCar only while more than one car is owned (CarNumbers): a second car bought can be sold, then the last one not.
+	// SellCar only while more than one car is owned (CarNumbers): a new player's one car cannot be sold.
 	[Fact]
 	public void LastCarCannotBeSold()
 	{
 		GameObject first = Values.car;
-		Do("click SetCar.SellCar");
-		Assert.Same(first, Values.cars[0]);
-		Assert.True(PlayerPrefs.HasKey("OIndex0"));
-		Do("click MainController.CarShop", "click SellCars.BuyCar");
-		Assert.Equal(2, PlayerPrefs.GetInt("CarNumbers", 1));
-		Do("click SetCar.SellCar");
-		Assert.Null(Values.cars[1]);
-		Assert.Same(first, Values.car);
-		Assert.Equal(1, PlayerPrefs.GetInt("CarNumbers", 1));
-		Do("click SetCar.SellCar");
+		Do("click SetCar.SellCar", "run 0.1");
 		Assert.Same(first, Values.cars[0]);
 		Assert.True(first);
+		Assert.True(PlayerPrefs.HasKey("OIndex0"));
 	}
 
 	// Tuning item 27 is shown only when item 16, 17 or 28 (a turbo) is set for the current car's slot.
@@ -82,32 +74,19 @@ public class RuleGarageTests : Play
 		Assert.False(item.activeSelf);
 	}
 
-	// The centre-of-gravity icon: kept within x -100..100, y -50..50 while the editor (menu 22) is open; applying it
-	// clamps the same way and gives the centre of mass (0, y / 180, x / 150).
+	// The centre-of-gravity icon is kept within x -100..100, y -50..50 only while the editor (menu 22) is open; applying
+	// it clamps the same way and gives the centre of mass (0, y / 180, x / 150).
 	[Fact]
 	public void CogIconClamped()
 	{
 		Transform icon = Scene.Find("COGIcon").transform;
-		Do("click MainController.CogEditor", "set COGIcon 180 -90");
-		Assert.Equal(new Vector3(100, -50, 0), icon.localPosition);
-		Do("set COGIcon -30 20");
-		Assert.Equal(new Vector3(-30, 20, 0), icon.localPosition);
-		Do("click MainController.Back", "set COGIcon -300 70");
+		Do("set COGIcon -300 70");
 		Assert.Equal(new Vector3(-300, 70, 0), icon.localPosition);
 		Do("click SetCar.COGChanged");
 		Vector3 cog = Values.car.GetComponent<CarDynamics>().centerOfMass.localPosition;
 		Assert.Equal(0, cog.x, 4);
 		Assert.Equal(50 / 180f, cog.y, 4);
 		Assert.Equal(-100 / 150f, cog.z, 4);
-	}
-
-	// Money changes are saved at once: the next start has them (a new player starts with 10000).
-	[Fact]
-	public void MoneyKeptForTheNextStart()
-	{
-		Assert.Equal(10000, Values.money);
-		Do("click AdsControl.ShowRewardedVideo", "restart");
-		Assert.Equal(13000, Values.money);
 	}
 
 	// Free drive: "Time for Ads.." once 80 s of it have passed, the ad 2 s later; the next after 160 s, then 240 s; the

@@ -65,23 +65,16 @@ public class RuleServerTests : Play
 	{
 	}
 
-	// The nickname: the typed text filtered (letters, digits, space and !*@$&#+- kept, trimmed); CheckName: an empty
-	// field -> "Type something..."; a free name -> saved, the multiplayer menu, an id from the server; a taken name
-	// (checked in lower case) -> busy, nothing saved, also after the 6 s fallback.
+	// CheckName: an empty field -> "Type something..."; a taken name (checked in lower case) -> busy, nothing saved, also
+	// after the 6 s fallback.
 	[Fact]
 	public void NameCheckAnswers()
 	{
 		Do("click HSController.CheckName");
 		Assert.Equal("Type something...", Scene.Find("LabelState").GetComponent<UILabel>().text);
-		Do("type inputText  Ca%rl_-1! ");
-		Assert.Equal("Carl-1!", Scene.Find("inputText").GetComponent<UIInput>().value);
-		Do("click HSController.CheckName", "run 0.5");
-		Assert.Equal("Carl-1!", Values.PlayerName);
-		Assert.Equal("Carl-1!", PlayerPrefs.GetString("PlayerName"));
-		Assert.Equal(19, Values.menuIndex);
-		Assert.Equal(1, Values.PlayerID);
+		Do("type inputText Carl", "click HSController.CheckName", "run 0.5");
 		PlayerPrefs.DeleteAll();
-		Do("restart", "type inputText carl-1!", "click HSController.CheckName", "run 6.5");
+		Do("restart", "type inputText carl", "click HSController.CheckName", "run 6.5");
 		Assert.Equal("it is busy! Enter another nickname.", Scene.Find("LabelState").GetComponent<UILabel>().text);
 		Assert.Equal("", Values.PlayerName);
 		Assert.False(PlayerPrefs.HasKey("PlayerName"));

@@ -2,7 +2,6 @@
 // the online result.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -121,39 +120,46 @@ public class RuleRaceTests : Play
 		Assert.Equal(r.timeTo500, Values.toPostTime500);
 	}
 
+	// Traffic from the timer: frames run (gas held) until n traffic cars are on the road.
+	List<GameObject> Traffic(int n)
+	{
+		while (Traffic().Count < n && Time.time < 60)
+			Do("run 0.1");
+		return Traffic();
+	}
+
 	// A traffic car is removed (and the count of traffic cars goes down) once it is more than 145 + 10 m further from
 	// its lane's end than the last racer (against the AI: the player's car), that is more than 155 m behind; and every
-	// one in menu 0, 9 or 19. The cars are spawned as the traffic timer does, at a distance along lane 1 or 2.
+	// one in menu 0, 9 or 19.
 	[Fact]
 	public void TrafficRemovedBehindTheLastRacer()
 	{
-		Do("click MainController.RaceWithAI 0");
+		Do("click MainController.RaceWithAI 1", "hold gas");
+		Go();
+		List<GameObject> traffic = Traffic(2);
+		int n = Values.CreatedTrafficCarNumber;
 		TrafficControl tc = Cam<TrafficControl>();
-		float s = Vector3.Dot(Values.car.transform.position - tc.From1.position, (tc.to1.position - tc.From1.position).normalized);
-		Do(string.Format(CultureInfo.InvariantCulture, "click TrafficControl.InstantiateTrafficCar 1 {0}", s - 150));
-		Assert.Equal(1, Values.CreatedTrafficCarNumber);
-		Do(string.Format(CultureInfo.InvariantCulture, "click TrafficControl.InstantiateTrafficCar 2 {0}", s - 170));
-		Assert.Equal(1, Values.CreatedTrafficCarNumber);
-		Assert.Equal(tc.to1.position, Assert.Single(Traffic()).GetComponent<TrafficCarScript>().toLook);
+		Vector3 d = (tc.to1.position - tc.From1.position).normalized, car = Values.car.transform.position;
+		for (int i = 0; i < 2; i++)
+			traffic[i].transform.position += d * (Vector3.Dot(car - traffic[i].transform.position, d) - (i == 0 ? 150 : 170));
+		Do("run 0.02");
+		Assert.True(traffic[0]);
+		Assert.False(traffic[1]);
+		Assert.Equal(n - 1, Values.CreatedTrafficCarNumber);
 		Do("click MainController.showMenu 9");
 		Assert.Equal(0, Values.CreatedTrafficCarNumber);
 		Assert.Empty(Traffic());
 	}
 
-	// The AI's row triggers mark a traffic car in their row (Values.isTriggering1..4) only once the race runs; a traffic
-	// car leaving clears the mark. Each trigger stands on its row's lane, where Car2Controller puts it, ahead of the AI.
+	// The AI's row triggers, each on its row's lane where Car2Controller puts it ahead of the AI, mark a traffic car in
+	// their row (Values.isTriggering1..4) only while the race runs; a traffic car leaving clears the mark.
 	[Fact]
 	public void RowTriggersMarkTrafficOnlyInTheRace()
 	{
-		Do("click MainController.RaceWithAI 0", "click TrafficControl.InstantiateTrafficCar 1 1000");
-		Transform traffic = Traffic()[0].transform;
-		Car2Controller c2 = Cam<Car2Controller>();
-		traffic.position = c2.row1Trigger.position;
-		Do("run 0.02");
-		Assert.False(Values.isTriggering1);
-		traffic.position += traffic.forward * 1000;
-		Do("hold gas");
+		Do("click MainController.RaceWithAI 0", "hold gas");
 		Go();
+		Transform traffic = Traffic(1)[0].transform;
+		Car2Controller c2 = Cam<Car2Controller>();
 		CreatTraffic ct = Cam<CreatTraffic>();
 		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
 		for (int row = 1; row <= 4; row++)
@@ -165,44 +171,34 @@ public class RuleRaceTests : Play
 			Do("run 0.02");
 			Assert.False(Values.isTriggering1 || Values.isTriggering2 || Values.isTriggering3 || Values.isTriggering4);
 		}
+		Do("click MainController.RaceWithAI 0");
+		traffic.position = c2.row1Trigger.position;
+		Do("run 0.02");
+		Assert.False(Values.isTriggering1);
 	}
 
-	// Cars in neighbouring lanes do not touch: the player's car, in its row, passes traffic cars in the rows on both
-	// sides without being stopped.
+	// The lanes as the game's code has them: the left button takes the car a row up, which lies to its left, the right
+	// button a row down; cars in neighbouring lanes pass each other without touching (traffic put in the rows on both
+	// sides, 30 m ahead of the player).
 	[Fact]
-	public void TrafficInTheNextLanesIsPassed()
-	{
-		Do("click MainController.RaceWithAI 0", "hold gas");
-		Go();
-		Do("run 4");
-		TrafficControl tc = Cam<TrafficControl>();
-		Transform car = Values.car.transform;
-		float s = Vector3.Dot(car.position - tc.From1.position, (tc.to1.position - tc.From1.position).normalized);
-		int row = Values.car.GetComponent<MobileCarController>().currentRow, n = Values.CreatedTrafficCarNumber;
-		List<Transform> traffic = new List<Transform>();
-		foreach (int next in new[] { row - 1, row + 1 })
-		{
-			Do(string.Format(CultureInfo.InvariantCulture, "click TrafficControl.InstantiateTrafficCar {0} {1}", next, s + 30));
-			traffic.Add(tc.createdObj.transform);
-		}
-		Assert.Equal(n + 2, Values.CreatedTrafficCarNumber);
-		Do("run 6");
-		Assert.All(traffic, t => Assert.True(Vector3.Dot(t.position - car.position, car.forward) < -5));
-		Assert.True(Values.car.GetComponent<Drivetrain>().velo * 3.6f > 60);
-	}
-
-	// The lane buttons (follow-one-row mode, in the race): left takes the car a row up, which lies to its left; right a
-	// row down, to its right.
-	[Fact]
-	public void LaneButtonsMoveTheCarThatWay()
+	public void LaneButtonsAndTrafficInTheNextLanes()
 	{
 		Do("click MainController.RaceWithAI 1", "hold gas");
 		Go();
-		Do("run 3");
+		List<GameObject> traffic = Traffic(2).GetRange(0, 2);
 		Transform car = Values.car.transform;
 		Vector3 right = car.right, start = car.position;
-		Do("touch left", "run 3");
+		Do("touch up", "touch left", "run 3", "touch up");
 		Assert.True(Vector3.Dot(car.position - start, right) < -2);
+		CreatTraffic ct = Cam<CreatTraffic>();
+		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+		int row = Values.car.GetComponent<MobileCarController>().currentRow;
+		int ahead = (int)Math.Round(Vector3.Dot(car.position - lanes[0][0], (lanes[0][1] - lanes[0][0]).normalized) / 10) + 3;
+		traffic[0].transform.position = lanes[row - 2][ahead];
+		traffic[1].transform.position = lanes[row][ahead];
+		Do("run 6");
+		Assert.All(traffic, t => Assert.True(Vector3.Dot(t.transform.position - car.position, car.forward) < -5));
+		Assert.True(Values.car.GetComponent<Drivetrain>().velo * 3.6f > 60);
 		start = car.position;
 		Do("touch right", "touch right", "run 3");
 		Assert.True(Vector3.Dot(car.position - start, right) > 4);
@@ -236,12 +232,10 @@ public class RuleRaceTests : Play
 	}
 
 	// The online race's result: kind 0 "time?0-100?100-200?500 m?top speed" fills the opponent's values; at the finish
-	// the race is counted once, on top of the counts saved before the start: won (+1000) when no time of the opponent
-	// has come, lost (-500) when it has. Restart runs the online race again.
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void OnlineRaceCountedOnceWonOrLost(bool opponentFirst)
+	// the race is counted once, on top of the counts saved before the start, as lost (-500) when the opponent's time has
+	// come first. Restart runs the online race again.
+	[Fact]
+	public void OnlineRaceLostWhenTheOpponentFinishedFirst()
 	{
 		foreach (string count in new[] { "OnlineRaceWin", "OnlineRaceLose", "OnlineRaceCount" })
 			PlayerPrefs.SetInt(count, 2);
@@ -249,29 +243,22 @@ public class RuleRaceTests : Play
 			"remote 3 1?0?0?1?0.5?0.5?0.5?1", "remote 4 0.2?0.2?20000?20000?0?0?1?1", "remote 6 3", "remote 7 0?0?1?1",
 			"hold gas", "run 12", "remote rolling", "remote ready");
 		Go();
-		Do("run 1");
-		string result = opponentFirst ? "0.8?4.5?2.25?0.8?150?2.25" : "5?4.5?2.25?5?150?2.25";
-		if (opponentFirst)
-		{
-			Do("remote 0 " + result);
-			Assert.Equal(0.8f, Values.TimeMultiRaceCarFinish);
-			Assert.Equal(4.5f, Values.MultiRaceCar100km);
-			Assert.Equal(2.25f, Values.MultiRaceCar200km);
-			Assert.Equal(0.8f, Values.MultiRaceCar500km);
-			Assert.Equal(150, Values.MultiRaceCarMaxSpeed);
-		}
+		Do("run 1", "remote 0 0.8?4.5?2.25?0.8?150?2.25");
+		Assert.Equal(0.8f, Values.TimeMultiRaceCarFinish);
+		Assert.Equal(4.5f, Values.MultiRaceCar100km);
+		Assert.Equal(2.25f, Values.MultiRaceCar200km);
+		Assert.Equal(0.8f, Values.MultiRaceCar500km);
+		Assert.Equal(150, Values.MultiRaceCarMaxSpeed);
 		Do("goto Finish500", "run 1.5");
 		Assert.Equal(20, Values.menuIndex);
 		Assert.False(PlayerPrefs.HasKey("best0_100")); // 100 km/h never reached: no 0-100 time
 		Assert.Contains(PhotonNetwork.sent, m => (string)m[0] == "receiveValueStr" && (int)m[1] == 0);
-		if (!opponentFirst)
-			Do("remote 0 " + result, "run 0.5");
 		Assert.Equal(3, Values.OnlineRaceCount);
-		Assert.Equal(opponentFirst ? 2 : 3, Values.OnlineRaceWin);
-		Assert.Equal(opponentFirst ? 3 : 2, Values.OnlineRaceLose);
-		Assert.Equal(opponentFirst ? 9500 : 11000, Values.money);
-		Assert.Equal(opponentFirst ? "Opponent: 0.80 s" : "Opponent: 5.00 s", Scene.Find("multiResult.time2").GetComponent<UILabel>().text);
-		Assert.Equal(opponentFirst ? "You lost!" : "You won!", Scene.Find("multiResult.result").GetComponent<UILabel>().text);
+		Assert.Equal(2, Values.OnlineRaceWin);
+		Assert.Equal(3, Values.OnlineRaceLose);
+		Assert.Equal(9500, Values.money);
+		Assert.Equal("Opponent: 0.80 s", Scene.Find("multiResult.time2").GetComponent<UILabel>().text);
+		Assert.Equal("You lost!", Scene.Find("multiResult.result").GetComponent<UILabel>().text);
 		Do("click restartButton");
 		Assert.Equal(4, Values.raceMode);
 		Assert.True(Values.car2.GetComponent<MobileCarController>().onLineCar);

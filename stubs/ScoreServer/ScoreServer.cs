@@ -13,7 +13,6 @@ public class ScoreServer
 	HttpListener listener;
 	Dictionary<string, float[]> scores = new Dictionary<string, float[]>(); // name -> time100, time200, time500, maxSpeed, won, lost, RaceCount
 	Dictionary<string, int> names = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase); // the game checks the name in lower case
-	Dictionary<int, string> rooms = new Dictionary<int, string>();
 	Dictionary<int, int> money = new Dictionary<int, int>();
 	int lastId;
 
@@ -92,9 +91,8 @@ public class ScoreServer
 				names[name] = ++lastId;
 				return lastId.ToString();
 			case "/playerdata":
-				if (q["Index"] == "2")
-					rooms[id] = q["PlayerCurrentRoom"];
-				else if (q["Index"] == "3")
+				// Index 2 posts the player's room: nothing asks for it back
+				if (q["Index"] == "3")
 					money[id] = money.GetValueOrDefault(id) + (int)F(q["money"]);
 				else if (q["Index"] == "4" && money.Remove(id, out int m))
 					return m.ToString();
