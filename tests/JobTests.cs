@@ -199,7 +199,7 @@ public class JobTests : Play
 		Do("touch joy 0.5 30,20");
 		Assert.True(Cam<CarCameras>().yawAngle > 0 && Cam<CarCameras>().height > 1.5f);
 		Do("touch camera");
-		Assert.Equal(1, Cam<CarCamerasController>().mode);
+		Assert.Equal(1, Cam<CarCamerasController>().i);
 	}
 
 	[Fact]

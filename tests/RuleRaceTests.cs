@@ -200,7 +200,7 @@ public class RuleRaceTests : Play
 		Go();
 		Do("run 3");
 		Transform car = Values.car.transform;
-		Vector3 right = car.right, start = car.position;
+		Vector3 right = car.rotation * Vector3.right, start = car.position;
 		Do("touch left", "run 3");
 		Assert.True(Vector3.Dot(car.position - start, right) < -2);
 		start = car.position;

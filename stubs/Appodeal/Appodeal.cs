@@ -5,19 +5,15 @@ namespace AppodealAds.Unity.Api
 {
 	public static class Appodeal
 	{
-		public static int confirmed;
-		public static string appKey;
 		public static int adTypes;
 		public static readonly Dictionary<int, int> shows = new Dictionary<int, int>();
 
 		public static void confirm(int adType)
 		{
-			confirmed = adType;
 		}
 
 		public static void initialize(string key, int types)
 		{
-			appKey = key;
 			adTypes = types;
 		}
 

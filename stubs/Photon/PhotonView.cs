@@ -1,8 +1,7 @@
 // Stand-in for the multiplayer service's client (Photon PUN classic): a networked object's view.
-using System.Reflection;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others }
+public enum PhotonTargets { Others }
 
 public class PunRPC : System.Attribute { }
 
@@ -23,25 +22,13 @@ public class PhotonView : MonoBehaviour
 		return component.GetComponent<PhotonView>();
 	}
 
-	// What would reach the other client is added to PhotonNetwork.sent; with All the method also runs on this
-	// GameObject's scripts at once.
+	// What would reach the other client is added to PhotonNetwork.sent.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		object[] message = new object[parameters.Length + 1];
 		message[0] = methodName;
 		parameters.CopyTo(message, 1);
 		PhotonNetwork.sent.Add(message);
-		if (target == PhotonTargets.All)
-		{
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-			{
-				MethodInfo method = mb.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (mb.gameObject == gameObject && method != null)
-				{
-					method.Invoke(mb, parameters);
-				}
-			}
-		}
 	}
 
 	// The other client's update of this object: the observed components (the IPunObservable ones on this GameObject) read data.

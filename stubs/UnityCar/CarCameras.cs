@@ -9,12 +9,9 @@ public class CarCameras : MonoBehaviour
 
 public class CarCamerasController : MonoBehaviour
 {
-	public int i, mode;
-	public Transform target;
+	public int i;
 
 	public void SetCamera(int cameraMode, Transform cameraTarget, bool reset)
 	{
-		mode = cameraMode;
-		target = cameraTarget;
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine.UI
@@ -22,13 +22,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
+	public class Texture : Object { }
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	// Keeps named colours, floats and textures; color is "_Color", mainTexture is "_MainTex".
@@ -182,7 +179,6 @@ namespace UnityEngine
 	}
 	public class GUITexture : GUIElement
 	{
-		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
 	}

@@ -41,7 +41,6 @@ namespace UnityEngine
 		{
 			stepCount++;
 			// Game time runs at Time.timeScale; at 0 (a pause) it stands still and, as in the engine, no fixed step runs.
-			Time.fixedDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.now += Time.deltaTime;
 			Input.BeginStep();
@@ -88,7 +87,7 @@ namespace UnityEngine
 			Physics.Reset();
 			Time.now = 0;
 			Time.timeScale = 1;
-			Time.deltaTime = Time.fixedDeltaTime = 0.02f;
+			Time.deltaTime = 0.02f;
 			Input.Reset();
 			GUI.matrix = Matrix4x4.identity;
 		}
@@ -223,7 +222,6 @@ namespace UnityEngine
 			map[src] = g;
 			map[src.transform] = g.transform;
 			g.tag = src.tag;
-			g.layer = src.layer;
 			g.on = src.on;
 			if (parent != null) g.transform.SetParent(parent.transform, false);
 			g.transform.localPosition = src.transform.localPosition;
@@ -239,7 +237,7 @@ namespace UnityEngine
 				if (!ch.destroyed) Make(ch.gameObject, g, map, pairs);
 			return g;
 		}
-		// Engine components copy their whole state; scripts copy their public and [SerializeField] fields.
+		// Engine components copy their whole state; scripts copy their public fields.
 		static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
 		{
 			for (Type t = src.GetType(); t != typeof(Component); t = t.BaseType)
@@ -252,7 +250,7 @@ namespace UnityEngine
 				}
 			}
 		}
-		static bool Serialized(FieldInfo f) { return !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)); }
+		static bool Serialized(FieldInfo f) { return !f.IsNotSerialized && !f.IsInitOnly && f.IsPublic; }
 		static bool PlainClass(Type t)
 		{
 			return t.IsClass && !t.IsAbstract && !t.IsArray && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
@@ -311,7 +309,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; } = 0.02f;
-		public static float fixedDeltaTime { get; internal set; } = 0.02f;
 		public static float timeScale { get; set; } = 1;
 		// Kept in double; a due time within 1e-4 s counts as reached, so float steps add up as expected.
 		internal static double now;

@@ -36,15 +36,13 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool asset, on = true;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			Attach(new Transform());
 			Frame.Created(this);
-			foreach (Type t in components) AddComponent(t);
 		}
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
@@ -83,7 +81,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default(T); }
 		internal T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
@@ -107,7 +104,6 @@ namespace UnityEngine
 		}
 
 		// Calls the named method on every MonoBehaviour here (disabled ones too), private methods too.
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value)
 		{
 			if (!activeInHierarchy) return;
@@ -123,12 +119,8 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -145,7 +137,6 @@ namespace UnityEngine
 		{
 			Frame.invokes.Add(new Frame.Inv { mb = this, name = methodName, at = Time.now + Math.Max(0, time), rate = repeatRate, seq = Frame.seq++ });
 		}
-		public void CancelInvoke() { Frame.invokes.RemoveAll(i => i.mb == (object)this); }
 		public void CancelInvoke(string methodName) { Frame.invokes.RemoveAll(i => i.mb == (object)this && i.name == methodName); }
 		// Runs to its first yield at once, like the engine.
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -183,8 +174,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Matrix4x4 localToWorldMatrix
 		{
 			get { Matrix4x4 m = Matrix4x4.TRS(lp, lr, ls); return p == null ? m : p.localToWorldMatrix * m; }
@@ -201,7 +190,6 @@ namespace UnityEngine
 
 		// Setting the parent keeps the world pose.
 		public Transform parent { get { return p; } set { SetParent(value, true); } }
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			Vector3 wp = position, s = lossyScale;
@@ -297,7 +285,6 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }

@@ -7,9 +7,7 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14
 	}
 
 	public class Rigidbody : Component
@@ -41,7 +39,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
 	}
@@ -134,7 +131,6 @@ namespace UnityEngine
 			return new Collision
 			{
 				gameObject = theirs != null ? theirs.gameObject : other.gameObject,
-				collider = other,
 				relativeVelocity = vm - vo,
 				contacts = new[] { new ContactPoint { normal = n } }
 			};

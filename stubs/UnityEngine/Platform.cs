@@ -19,8 +19,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Return, Escape, Space,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+		H
 	}
 
 	// Set by the host and the tests.
@@ -40,7 +39,7 @@ namespace UnityEngine
 		internal static void Reset() { list = new Touch[0]; acceleration = Vector3.zero; pressed.Clear(); down.Clear(); }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { LandscapeLeft }
 	public static class Screen
 	{
 		public static int width { get { return 1366; } }
@@ -84,7 +83,6 @@ namespace UnityEngine
 			prefab.asset = true;
 			registry[name] = prefab;
 		}
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (!registry.TryGetValue(path, out GameObject g) || !g) return null;
