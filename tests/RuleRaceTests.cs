@@ -187,7 +187,7 @@ public class RuleRaceTests : Play
 		Go();
 		List<GameObject> traffic = Traffic(2).GetRange(0, 2);
 		Transform car = Values.car.transform;
-		Vector3 right = car.right, start = car.position;
+		Vector3 right = car.rotation * Vector3.right, start = car.position;
 		Do("touch up", "touch left", "run 3", "touch up");
 		Assert.True(Vector3.Dot(car.position - start, right) < -2);
 		CreatTraffic ct = Cam<CreatTraffic>();
