@@ -294,7 +294,7 @@ public static class Scene
 			rows[i] = Trigger("row" + (i + 1), S0, new Vector3(1, 2, 1)).transform;
 			rows[i].gameObject.AddComponent<TrigerSript>().row = i + 1;
 		}
-		c2.row1Trigger = rows[0]; c2.row2Trigger = rows[2]; c2.row3Trigger = rows[1]; c2.row4Trigger = rows[3]; // Car2Controller puts row2Trigger on row 3's lane
+		c2.row1Trigger = rows[0]; c2.row2Trigger = rows[1]; c2.row3Trigger = rows[2]; c2.row4Trigger = rows[3];
 
 		// online, shop, chat, ads, camera joystick
 		hs.addScoreURL = url + "addscore?";

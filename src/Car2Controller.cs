@@ -132,8 +132,8 @@ public class Car2Controller : MonoBehaviour
             // All four lists are read at current_Index + toAdd, so each must hold more than that
             // many points.
             row1Trigger.transform.position = (Values.mainController.CT.targetsLeft)[(current_Index + toAdd)];
-            row2Trigger.transform.position = (Values.mainController.CT.targetsMiddle2)[(current_Index + toAdd)];
-            row3Trigger.transform.position = (Values.mainController.CT.targetsMiddle3)[(current_Index + toAdd)];
+            row2Trigger.transform.position = (Values.mainController.CT.targetsMiddle3)[(current_Index + toAdd)];
+            row3Trigger.transform.position = (Values.mainController.CT.targetsMiddle2)[(current_Index + toAdd)];
             row4Trigger.transform.position = (Values.mainController.CT.targetsRight)[(current_Index + toAdd)];
         }
     }

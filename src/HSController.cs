@@ -3,6 +3,7 @@ using System.Collections;
 using System.Security.Cryptography;
 using System;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 public class HSController : MonoBehaviour 
 {
@@ -32,9 +33,11 @@ public class HSController : MonoBehaviour
 	//gets called when we hit post on lock state of the game
 	public IEnumerator PostScores(string name, float time100, float time200, float time500, float maxSpeed, int won, int lost, int RaceCount)
 	{
-		string hash = Values.Md5Sum(name+time100+time200+time500+maxSpeed+secretKey);
+		//the server reads the times with a dot, whatever the device's locale
+		CultureInfo c = CultureInfo.InvariantCulture;
+		string hash = Values.Md5Sum(name+time100.ToString(c)+time200.ToString(c)+time500.ToString(c)+maxSpeed.ToString(c)+secretKey);
 		
-		string post_url = addScoreURL + "name=" + WWW.EscapeURL(name) + "&time100=" + time100 + "&time200=" + time200 + "&time500=" + time500 + "&maxSpeed=" + maxSpeed + "&won=" + won + "&lost=" + lost + "&RaceCount=" + RaceCount + "&hash=" + hash;
+		string post_url = addScoreURL + "name=" + WWW.EscapeURL(name) + "&time100=" + time100.ToString(c) + "&time200=" + time200.ToString(c) + "&time500=" + time500.ToString(c) + "&maxSpeed=" + maxSpeed.ToString(c) + "&won=" + won + "&lost=" + lost + "&RaceCount=" + RaceCount + "&hash=" + hash;
 	
 		// Post the URL to the site and create a download object to get the result.
 		WWW hs_post = new WWW(post_url);
@@ -113,7 +116,7 @@ public class HSController : MonoBehaviour
 		if(hs_get.error != null)
 		{
 		}
-		else
+		else if(IsInvoking("NoService"))
 		{
 			CancelInvoke("NoService");
 			
@@ -406,7 +409,7 @@ public class HSController : MonoBehaviour
 			else
 			{
 				float tempFloat;
-				tempFloat = float.Parse(seperated[i]);
+				tempFloat = float.Parse(seperated[i], CultureInfo.InvariantCulture);
 				
 				strScore = strScore + tempFloat.ToString("F") + "s" +endLineChar;
 			}

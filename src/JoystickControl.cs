@@ -84,10 +84,10 @@ public class JoystickControl : MonoBehaviour
 							float x = Distance * Mathf.Sin(angle); 
 							float y = Distance * Mathf.Cos(angle); 
 							
+							joy.transform.position = new Vector3(x+joyPos.x,y+joyPos.y,0); 
+							
 							Values.JoyStickX = joy.transform.localPosition.x;
 							Values.JoyStickY = joy.transform.localPosition.y;
-							
-							joy.transform.position = new Vector3(x+joyPos.x,y+joyPos.y,0); 
 						} 
 						
 						ChangeCamWithJoyStick();

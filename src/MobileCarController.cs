@@ -672,9 +672,9 @@ public class MobileCarController : CarController {
 				
 				Touch touch = Input.GetTouch (i);
 				
-				// i_shift holds the touch index, not a fingerId, so the held shifter is tracked by
-				// its position in Input.touches.
-				if ((touch.phase!=TouchPhase.Ended && shifter != null && shifter.HitTest(touch.position)) || (isTouching && i == i_shift))
+				// i_shift holds the fingerId of the finger on the shifter, which keeps it when
+				// other fingers lift.
+				if ((touch.phase!=TouchPhase.Ended && shifter != null && shifter.HitTest(touch.position)) || (isTouching && touch.fingerId == i_shift))
 				{
 					if (isManual)
 					{
@@ -683,7 +683,7 @@ public class MobileCarController : CarController {
 						// touch position is used as the knob position directly.
 						move_x  = (Input.GetTouch(i).position.x/Screen.width);
 						move_y  = (Input.GetTouch(i).position.y/Screen.height);
-						i_shift = i;
+						i_shift = touch.fingerId;
 						isTouching = true;
 						
 						// Keeps the knob inside the shifter gate, which offsetX shifts left: x
@@ -798,7 +798,7 @@ public class MobileCarController : CarController {
 					} 
 				}
 				
-				if ((touch.phase==TouchPhase.Ended && i == i_shift) || touchCount == 0)
+				if ((touch.phase==TouchPhase.Ended && touch.fingerId == i_shift) || touchCount == 0)
 				{
 					isTouching = false;
 					clutch_pressed = false;

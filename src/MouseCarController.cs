@@ -131,6 +131,9 @@ public class MouseCarController : CarController
 				
 			}
 			
+			// Near either end of the list the lookahead stops at the first or last waypoint.
+			toAdd = Mathf.Min(toAdd, sign > 0 ? targets.Length - 1 - current_tar_index : current_tar_index);
+			
 			if(c2c)
 			{
 				c2c.current_Index = current_tar_index;
@@ -270,8 +273,11 @@ public class MouseCarController : CarController
 			current_tar_index = 4;
 			else if(other.name == "t4")
 			current_tar_index = 1;
+			else
+			return;
 			
-			// Each trigger picks the next index, minus one, so t1 gives 1 and t4 gives 0.
+			// Each trigger picks the next index, minus one, so t1 gives 1 and t4 gives 0; any other
+			// trigger leaves the index as it is.
 			current_tar_index = current_tar_index - 1;
 		}
     }

@@ -21,7 +21,7 @@ class NonCachingLoadExample : MonoBehaviour
             // Only an exact empty string takes this branch; a null AssetName goes on to LoadAsset.
             if (AssetName == string.Empty)
             {
-                AssetBundle.LoadFromFileAsync(BundleURL);
+                Instantiate(bundle.mainAsset);
             }
             else
             {

@@ -420,6 +420,11 @@ public class SetCar : MonoBehaviour
 		PlayerPrefs.DeleteKey("MaxGear" + i);
 		for(int g = 0; g < PlayerPrefs.GetInt("GearNumber", 9); g++)
 			PlayerPrefs.DeleteKey(g + "GearRatio" + i);
+		PlayerPrefs.DeleteKey("maxRPM" + i);
+		PlayerPrefs.DeleteKey("ShiftTime" + i);
+		PlayerPrefs.DeleteKey("ABS" + i);
+		PlayerPrefs.DeleteKey("ESP" + i);
+		PlayerPrefs.DeleteKey("TCS" + i);
 		
 		PlayerPrefs.DeleteKey("CarWheel" + i);
 		
@@ -885,11 +890,11 @@ public class SetCar : MonoBehaviour
 		axles.rearAxle.leftWheel.rimRadius = rimRadius;
 		axles.rearAxle.rightWheel.rimRadius = rimRadius;
 		float  forwardGripF = axles.frontAxle.leftWheel.forwardGripFactor;
-		axles.frontAxle.leftWheel.width = 0.305f + axles.frontAxle.leftWheel.width * (forwardGripF - 1);
-		axles.frontAxle.rightWheel.width = 0.305f + axles.frontAxle.rightWheel.width * (forwardGripF - 1);
+		axles.frontAxle.leftWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
+		axles.frontAxle.rightWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
 		forwardGripF = axles.rearAxle.leftWheel.forwardGripFactor;
-		axles.rearAxle.leftWheel.width = 0.305f + axles.rearAxle.leftWheel.width * (forwardGripF - 1);
-		axles.rearAxle.rightWheel.width = 0.305f + axles.rearAxle.rightWheel.width * (forwardGripF - 1);
+		axles.rearAxle.leftWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
+		axles.rearAxle.rightWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
 	}
 	private void SetTextures(GameObject c)
 	{	
@@ -1992,7 +1997,7 @@ public class SetCar : MonoBehaviour
 		if(d != null)
 		{
 			d.maxPower = Values.hp;
-			d.SetTransmission(d.transmission);
+			d.SetTransmission(Values.drivingWheel);
 			d.transmission = Values.drivingWheel;
 			d.maxTorque = Values.torque;
 			d.sizeWheelScale = Values.ScaleWheelSize;

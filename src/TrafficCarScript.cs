@@ -159,6 +159,10 @@ public class TrafficCarScript : Photon.MonoBehaviour, IPunObservable{
                         Values.CreatedTrafficCarNumber--;
                         PhotonNetwork.Destroy(this.gameObject);
                     }
+                    else if (Values.raceMode == -2)
+                    {
+                        Values.CreatedTrafficCarNumber--;
+                    }
                     Destroy(gameObject);
                     Values.isToRoadPressed = false;
 
@@ -182,6 +186,7 @@ public class TrafficCarScript : Photon.MonoBehaviour, IPunObservable{
             {
                 if (collInfo.gameObject == Values.car2 && Values.raceMode == -2)
                 {
+                    Values.CreatedTrafficCarNumber--;
                     Destroy(gameObject);
                 }
             }

@@ -12,7 +12,7 @@ public class help : MonoBehaviour
     
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if(Input.GetKeyDown(KeyCode.H))
             hide = !hide;

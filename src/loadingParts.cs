@@ -22,8 +22,8 @@ public class loadingParts : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// City, garage and bridge unloading toggle the placeholder at their slot instead of
-	/// instantiating a prefab.
+	/// City and garage toggle the placeholder at their slot instead of instantiating a prefab;
+	/// bridge and sell-cars unloading also destroy the instantiated part.
 	/// </summary>
 	public static void loadCity(){
 		Transform pos = partPosition [0];
@@ -74,6 +74,9 @@ public class loadingParts : MonoBehaviour {
 		
 		Transform pos = partPosition [1];
 		pos.gameObject.SetActive (false);
+		if (bridge) {
+			Destroy (bridge);
+		}
 	}
 
 	public static void loadSellCarPart(){
@@ -85,6 +88,9 @@ public class loadingParts : MonoBehaviour {
 	public static void destroySellCarPart(){
 		Transform pos =  partPosition [4];
 		pos.gameObject.SetActive (false);
+		if (sellCarPart) {
+			Destroy (sellCarPart);
+		}
 	}
 
 	public static bool isEmpty(Vector3 c,Vector3 d,Vector3 eul){

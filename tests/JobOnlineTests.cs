@@ -1,5 +1,6 @@
 // One test per job that talks to the web server stand-in (started by Play on a free port).
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -73,6 +74,7 @@ public class JobOnlineTests : Play
 	[Fact]
 	public void J17_LeaderboardAndMoneyToAFriend()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for the decimal point; the server writes a dot
 		TextWriter stdout = Console.Out;
 		StringWriter printed = new StringWriter();
 		Console.SetOut(printed);
@@ -102,6 +104,9 @@ public class JobOnlineTests : Play
 		Do("restart", "run 0.2");
 		Join("Ida");
 		Assert.Single(Values.car.transform.Cast<Transform>(), t => t.name == "interior44(Clone)");
+		Scene.Find("bundleExample").GetComponent<NonCachingLoadExample>().AssetName = ""; // no name: the bundle's main asset
+		Do("click bundleExample/GameObject.SetActive true", "run 0.2");
+		Assert.NotNull(Scene.Find("interior7(Clone)"));
 	}
 
 	[Fact]

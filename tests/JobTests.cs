@@ -70,9 +70,11 @@ public class JobTests : Play
 	[Fact]
 	public void J5_SellTheCurrentCar()
 	{
-		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar", "click SetCar.SellCar", "run 0.1");
+		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar");
+		PlayerPrefs.SetInt("ABS1", 0); // as a tuning menu does
+		Do("click SetCar.SellCar", "run 0.1");
 		Assert.Null(Values.cars[1]);
-		Assert.False(PlayerPrefs.HasKey("OIndex1") || PlayerPrefs.HasKey("MaxGear1") || PlayerPrefs.HasKey("2GearRatio1"));
+		Assert.False(PlayerPrefs.HasKey("OIndex1") || PlayerPrefs.HasKey("MaxGear1") || PlayerPrefs.HasKey("2GearRatio1") || PlayerPrefs.HasKey("ABS1"));
 		Assert.Same(Values.cars[0], Values.car);
 	}
 
@@ -219,8 +221,11 @@ public class JobTests : Play
 	{
 		Do("click loadingParts.loadTerrain");
 		Assert.Equal(loadingParts.partPosition[2].position, loadingParts.terrain.transform.position);
-		Do("click loadingParts.destroyTerrain", "click loadingParts.destroyCity", "click loadingParts.destroyGarage");
-		Assert.False(loadingParts.terrain);
+		Do("click loadingParts.loadBridge", "click loadingParts.loadSellCarPart");
+		Assert.Equal(loadingParts.partPosition[1].position, loadingParts.bridge.transform.position);
+		Do("click loadingParts.destroyTerrain", "click loadingParts.destroyCity", "click loadingParts.destroyGarage",
+			"click loadingParts.destroyBridge", "click loadingParts.destroySellCarPart");
+		Assert.False(loadingParts.terrain || loadingParts.bridge || loadingParts.sellCarPart);
 		Assert.False(Scene.Find("cityPart").activeSelf);
 		Assert.False(Scene.Find("garagePart").activeSelf);
 		Assert.False(loadingParts.isEmpty(new Vector3(-200, 117, 200), new Vector3(4, 2, 6), Vector3.zero));
@@ -243,5 +248,9 @@ public class JobTests : Play
 		}
 		Assert.Equal(4, reached.Count);
 		Assert.True(handbrake);
+		int at = drifter.current_tar_index;
+		Values.DriftCar1.transform.position = Scene.Find("row1").transform.position; // a trigger that is no drift target
+		Do("run 0.04");
+		Assert.Equal(at, drifter.current_tar_index);
 	}
 }

@@ -1,5 +1,6 @@
 // The tests play the game as the host does: the host's scene, its commands, the engine stand-in's frames.
 using System;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -13,6 +14,7 @@ public abstract class Play : IDisposable
 	protected const string NoServer = "http://127.0.0.1:9/";
 	protected Commands game;
 	protected ScoreServer server;
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected Play(bool online = false)
 	{
@@ -51,5 +53,6 @@ public abstract class Play : IDisposable
 		if (server != null)
 			server.Stop();
 		Scene.Reset();
+		CultureInfo.CurrentCulture = culture;
 	}
 }

@@ -61,6 +61,20 @@ public class RuleRaceTests : Play
 		Assert.Equal(0, d.gear);
 	}
 
+	// The H-shifter of a manual car follows the finger that took it, also after another finger lifts and a new one
+	// lands: a finger held between the gear columns (the knob pinned to the neutral row, away from the finger) keeps the
+	// gear.
+	[Fact]
+	public void ManualShifterFollowsItsOwnFinger()
+	{
+		PlayerPrefs.SetInt("IsManual0", 1);
+		Do("restart", "click MainController.FreeDrive", "touch 164,445 0.3 -70,60", "run 0.2");
+		Drivetrain d = Values.car.GetComponent<Drivetrain>();
+		Assert.Equal(2, d.gear);
+		Do("hold gas", "hold 115,530", "release gas", "run 0.1", "hold 90,150", "run 0.1");
+		Assert.Equal(2, d.gear);
+	}
+
 	// Race timing (2000 m against the AI): 0-100 is the clock until the first frame at 100 km/h or more; 100-200 adds up
 	// the time between 100 and 200, starts again below 100, stops above 200; 500 m is the clock while within 500 m of
 	// the line; the top speed. At the finish they are shown and, with no bests yet, saved as the bests.
@@ -129,8 +143,8 @@ public class RuleRaceTests : Play
 	}
 
 	// A traffic car is removed (and the count of traffic cars goes down) once it is more than 145 + 10 m further from
-	// its lane's end than the last racer (against the AI: the player's car), that is more than 155 m behind; and every
-	// one in menu 0, 9 or 19.
+	// its lane's end than the last racer (against the AI: the player's car), that is more than 155 m behind; when either
+	// racer hits it in menu 11; and every one in menu 0, 9 or 19.
 	[Fact]
 	public void TrafficRemovedBehindTheLastRacer()
 	{
@@ -146,6 +160,13 @@ public class RuleRaceTests : Play
 		Assert.True(traffic[0]);
 		Assert.False(traffic[1]);
 		Assert.Equal(n - 1, Values.CreatedTrafficCarNumber);
+		traffic = Traffic(2);
+		Do("click MainController.showMenu 11");
+		traffic[0].transform.position = Values.car2.transform.position + Values.car2.transform.forward * 3;
+		traffic[1].transform.position = Values.car.transform.position + Values.car.transform.forward * 3;
+		Do("run 0.2");
+		Assert.False(traffic[0] || traffic[1]);
+		Assert.Equal(Traffic().Count, Values.CreatedTrafficCarNumber);
 		Do("click MainController.showMenu 9");
 		Assert.Equal(0, Values.CreatedTrafficCarNumber);
 		Assert.Empty(Traffic());
@@ -228,6 +249,26 @@ public class RuleRaceTests : Play
 			Do("run 0.02");
 			Assert.Equal(c[6], c2.i);
 			Assert.Same(lanes[c[6] - 1], Values.car2.GetComponent<MouseCarController>().targets);
+		}
+	}
+
+	// The AI car at 40 m/s looks 3 waypoints ahead, fewer near the end of its lane: carried along the lane to its end,
+	// 3 m left of it, it steers right every frame.
+	[Fact]
+	public void AiCarLooksAheadUpToTheEndOfItsLane()
+	{
+		Do("click MainController.RaceWithAI 2", "hold gas");
+		Go();
+		MouseCarController mc = Values.car2.GetComponent<MouseCarController>();
+		Transform car2 = Values.car2.transform;
+		Vector3[] lane = mc.targets;
+		for (int k = mc.current_tar_index + 1; k < lane.Length - 2; k++)
+		{
+			car2.rotation = Quaternion.LookRotation(lane[k + 1] - lane[k]);
+			car2.position = lane[k] - car2.rotation * Vector3.right * 3;
+			Values.car2.GetComponent<Rigidbody>().velocity = car2.forward * 40;
+			Do("run 0.02");
+			Assert.True(mc.steerInput > 0, "waypoint " + k);
 		}
 	}
 

@@ -137,6 +137,7 @@ namespace UnityEngine
 		{
 			Frame.invokes.Add(new Frame.Inv { mb = this, name = methodName, at = Time.now + Math.Max(0, time), rate = repeatRate, seq = Frame.seq++ });
 		}
+		public bool IsInvoking(string methodName) { return Frame.invokes.Exists(i => i.mb == (object)this && i.name == methodName); }
 		public void CancelInvoke(string methodName) { Frame.invokes.RemoveAll(i => i.mb == (object)this && i.name == methodName); }
 		// Runs to its first yield at once, like the engine.
 		public Coroutine StartCoroutine(IEnumerator routine)

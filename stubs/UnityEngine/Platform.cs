@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): input, screen, player prefs, resources, asset bundles and WWW.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -118,14 +117,8 @@ namespace UnityEngine
 			loaded.Clear();
 			destroyed = true;
 		}
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-		{
-			return new AssetBundleCreateRequest { assetBundle = File.Exists(path) ? new AssetBundle(File.ReadAllText(path)) : null };
-		}
-	}
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		public AssetBundle assetBundle { get; internal set; }
+		// The first asset of the bundle.
+		public Object mainAsset { get { return names.Count > 0 ? LoadAsset(names[0]) : null; } }
 	}
 
 	// A real HTTP GET, started in the constructor; a coroutine that yields it resumes once it is done.
