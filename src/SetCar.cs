@@ -890,11 +890,11 @@ public class SetCar : MonoBehaviour
 		axles.rearAxle.leftWheel.rimRadius = rimRadius;
 		axles.rearAxle.rightWheel.rimRadius = rimRadius;
 		float  forwardGripF = axles.frontAxle.leftWheel.forwardGripFactor;
-		axles.frontAxle.leftWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
-		axles.frontAxle.rightWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
+		axles.frontAxle.leftWheel.width = 0.305f * forwardGripF;
+		axles.frontAxle.rightWheel.width = 0.305f * forwardGripF;
 		forwardGripF = axles.rearAxle.leftWheel.forwardGripFactor;
-		axles.rearAxle.leftWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
-		axles.rearAxle.rightWheel.width = 0.305f + 0.305f * (forwardGripF - 1);
+		axles.rearAxle.leftWheel.width = 0.305f * forwardGripF;
+		axles.rearAxle.rightWheel.width = 0.305f * forwardGripF;
 	}
 	private void SetTextures(GameObject c)
 	{	
