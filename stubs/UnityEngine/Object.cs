@@ -252,11 +252,10 @@ namespace UnityEngine
 			get
 			{
 				if (yieldStep == Frame.stepCount) return false;
-				object w = wait;
-				if (w is WaitForSeconds) return Time.Due(waitUntil);
-				if (w is WWW www) return www.isDone;
-				if (w is AsyncOperation ao) return ao.isDone;
-				if (w is Coroutine c) return c.done;
+				if (wait is WaitForSeconds) return Time.Due(waitUntil);
+				if (wait is WWW www) return www.isDone;
+				if (wait is AsyncOperation ao) return ao.isDone;
+				if (wait is Coroutine c) return c.done;
 				return true;
 			}
 		}
