@@ -31,7 +31,7 @@ public class JobOnlineTests : Play
 	}
 
 	[Fact]
-	public void J14_MultiplayerRaceAgainstTheRemotePlayer()
+	public void MultiplayerRaceAgainstTheRemotePlayer()
 	{
 		Join("Bob");
 		Opponent();
@@ -54,7 +54,7 @@ public class JobOnlineTests : Play
 	}
 
 	[Fact]
-	public void J15_ChatSendsAndReceivesLines()
+	public void ChatSendsAndReceivesLines()
 	{
 		Join("Ann");
 		Do("click ChatControll.ShowChatFull", "type chatInput hello there", "click ChatControll.onChatEntered", "remote 5 [99ff00]Bob[-]: [ffffff]hi Ann[-]");
@@ -63,7 +63,7 @@ public class JobOnlineTests : Play
 	}
 
 	[Fact]
-	public void J16_NicknameIsFilteredCheckedAndSaved()
+	public void NicknameIsFilteredCheckedAndSaved()
 	{
 		Join(" Ca%rl_");
 		Assert.Equal("Carl", PlayerPrefs.GetString("PlayerName"));
@@ -72,7 +72,7 @@ public class JobOnlineTests : Play
 	}
 
 	[Fact]
-	public void J17_LeaderboardAndMoneyToAFriend()
+	public void LeaderboardAndMoneyToAFriend()
 	{
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for the decimal point; the server writes a dot
 		TextWriter stdout = Console.Out;
@@ -95,7 +95,7 @@ public class JobOnlineTests : Play
 	}
 
 	[Fact]
-	public void J18_CarInteriorIsDownloadedAndKept()
+	public void CarInteriorIsDownloadedAndKept()
 	{
 		Do("click SetCar.LoadOrNotInterior");
 		Assert.True(Scene.Find("menu14").activeSelf);
@@ -110,7 +110,7 @@ public class JobOnlineTests : Play
 	}
 
 	[Fact]
-	public void J24_OpponentSmoothingSliders()
+	public void OpponentSmoothingSliders()
 	{
 		Join("Gus");
 		Opponent();

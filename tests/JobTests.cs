@@ -1,4 +1,4 @@
-// One test per job that needs no server (jobs.md): the job played through the host's commands, its result checked.
+// One test per job that needs no server: the job played through the host's commands, its result checked.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -16,7 +16,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J1_GarageStartBuildsTheSavedCarsWithTheirTuning()
+	public void GarageStartBuildsTheSavedCarsWithTheirTuning()
 	{
 		Assert.NotNull(Values.cars[0]);
 		Assert.Null(Values.cars[1]);
@@ -29,7 +29,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J2_SwitchBetweenOwnedCars()
+	public void SwitchBetweenOwnedCars()
 	{
 		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar", "click SetCar.NextCar");
 		Assert.Equal(0, Values.CurrentCarIndex);
@@ -40,7 +40,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J3_CarShopBrowsesTheCarsWithTheirStats()
+	public void CarShopBrowsesTheCarsWithTheirStats()
 	{
 		GameObject previous = Cam<MainController>().buttons[4], next = Cam<MainController>().buttons[3];
 		Do("click MainController.CarShop");
@@ -57,7 +57,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J4_BuyACarIntoTheFirstFreeSlot()
+	public void BuyACarIntoTheFirstFreeSlot()
 	{
 		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar");
 		Assert.Equal(10000 - 9000, Values.money);
@@ -68,7 +68,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J5_SellTheCurrentCar()
+	public void SellTheCurrentCar()
 	{
 		Do("click MainController.CarShop", "click SellCars.NextCar", "click SellCars.BuyCar");
 		PlayerPrefs.SetInt("ABS1", 0); // as a tuning menu does
@@ -79,7 +79,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J6_TuningIsKeptAndResetToStock()
+	public void TuningIsKeptAndResetToStock()
 	{
 		Values.car.GetComponent<Drivetrain>().maxPower = 300; // as a tuning menu does
 		Values.car.GetComponent<Drivetrain>().transmission = Drivetrain.Transmissions.FWD;
@@ -92,7 +92,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J7_PaintIsSavedAndRestoredAtTheNextStart()
+	public void PaintIsSavedAndRestoredAtTheNextStart()
 	{
 		Do("set CollorPicker 1 0 0", "set CollorPickerWheel 1 1 0", "set shininessCar 0.25");
 		Assert.Equal(new Color(.75f, .75f, .75f, 0), Values.car.GetComponent<BrakeLights>().CarMaterial.GetColor("_ReflectColor"));
@@ -103,7 +103,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J8_RimsAreReplacedOnAllWheels()
+	public void RimsAreReplacedOnAllWheels()
 	{
 		Do("click SetCar.SetIndexOfWheel 12", "run 0.1");
 		Axles a = Values.car.GetComponent<Axles>();
@@ -115,7 +115,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J9_CentreOfGravityEditorMovesAndSavesTheCog()
+	public void CentreOfGravityEditorMovesAndSavesTheCog()
 	{
 		Do("click MainController.CogEditor", "set COGIcon 180 -90", "run 0.02");
 		Assert.Equal(new Vector3(100, -50, 0), Cam<SetCar>().COGIcon.localPosition);
@@ -127,7 +127,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J10_DriveWithTheTouchHud()
+	public void DriveWithTheTouchHud()
 	{
 		Do("click MainController.FreeDrive", "hold gas", "run 3", "release gas");
 		float fast = Kmh();
@@ -149,7 +149,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J11_WorldTriggersWhileDriving()
+	public void WorldTriggersWhileDriving()
 	{
 		Do("click MainController.FreeDrive", "goto 500");
 		Assert.Equal(10500, Values.money);
@@ -163,7 +163,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J12_RaceAgainstTheAiCarShowsTheResults()
+	public void RaceAgainstTheAiCarShowsTheResults()
 	{
 		Do("click MainController.RaceWithAI 0", "hold gas", "run 50");
 		Assert.Equal(20, Values.menuIndex);
@@ -174,7 +174,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J13_FreeDriveStartTree()
+	public void FreeDriveStartTree()
 	{
 		Material[] lights = Cam<Racing>().materials;
 		Do("click MainController.FreeDrive");
@@ -185,7 +185,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J19_AdsRewardAndTimedAd()
+	public void AdsRewardAndTimedAd()
 	{
 		Do("click AdsControl.ShowRewardedVideo");
 		Assert.Equal(13000, Values.money);
@@ -194,7 +194,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J20_CameraJoystickFieldOfViewAndModes()
+	public void CameraJoystickFieldOfViewAndModes()
 	{
 		Do("click MainController.FreeDrive", "set fieldOfView 1");
 		Assert.Equal(100, Camera.main.fieldOfView);
@@ -205,7 +205,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J21_BrakeLightsFadeAndAirDrag()
+	public void BrakeLightsFadeAndAirDrag()
 	{
 		Do("click MainController.FreeDrive", "hold gas", "run 3");
 		Assert.True(Values.car.GetComponent<AerodynamicResistance>().dragForce > 0);
@@ -217,7 +217,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J22_WorldPartsLoadAndUnload()
+	public void WorldPartsLoadAndUnload()
 	{
 		Do("click loadingParts.loadTerrain");
 		Assert.Equal(loadingParts.partPosition[2].position, loadingParts.terrain.transform.position);
@@ -233,7 +233,7 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void J23_DriftCarCirclesTheTargets()
+	public void DriftCarCirclesTheTargets()
 	{
 		Do("click MainController.FreeDrive");
 		MouseCarController drifter = Values.DriftCar1.GetComponent<MouseCarController>();
