@@ -181,8 +181,7 @@ public static class Scene
 		ChatControll chat = cam.AddComponent<ChatControll>();
 		cam.AddComponent<CarCameras>();
 		cam.AddComponent<CarCamerasController>();
-		LODcam lod = cam.AddComponent<LODcam>();
-		lod.lodDistances[8] = 150;
+		cam.AddComponent<LODcam>().lodDistances[8] = 150;
 		cam.transform.LookAt(garage);
 
 		// menus (index = menu number) and MainController's widgets
@@ -425,8 +424,7 @@ public static class Scene
 		ax.frontAxle.leftWheel = w[0]; ax.frontAxle.rightWheel = w[1];
 		ax.rearAxle.leftWheel = w[2]; ax.rearAxle.rightWheel = w[3];
 		car.AddComponent<CarDynamics>();
-		MobileCarController mcc = car.AddComponent<MobileCarController>();
-		mcc.repairButton.texture = repair;
+		car.AddComponent<MobileCarController>().repairButton.texture = repair;
 		car.AddComponent<MouseCarController>().enabled = false;
 		car.AddComponent<SoundController>();
 		car.AddComponent<BrakeLights>();
