@@ -1065,10 +1065,9 @@ public class MobileCarController : CarController {
 				
 				if (temp_label)
 				{
-					int  ff = temp_label.id;
 					// The pickup is recorded by its label id so it can be kept collected across
 					// sessions.
-					PlayerPrefs.SetInt("bonus"+ff,1);
+					PlayerPrefs.SetInt("bonus"+temp_label.id,1);
 				}
 				
 			}
