@@ -79,8 +79,8 @@ public class JoystickControl : MonoBehaviour
 						{ 
 							Distance = Mathf.Clamp(Distance,0,0.03f); 
 							
-							Vector3 aa = JoiTranInitial.transform.InverseTransformPoint(joyPOs); 
-							float angle = Mathf.Atan2(aa.x, aa.y); 
+							Vector3 localPos = JoiTranInitial.transform.InverseTransformPoint(joyPOs); 
+							float angle = Mathf.Atan2(localPos.x, localPos.y); 
 							float x = Distance * Mathf.Sin(angle); 
 							float y = Distance * Mathf.Cos(angle); 
 							
