@@ -60,11 +60,6 @@ void Start ()
   
 	
     updateReference();
- 
-	int children = 0;
-// creating Targets 	
-	
-	for ( ; false; ) {}
 }
 
 public ParticleEmitter sandSmoke;
