@@ -36,6 +36,13 @@ public class RuleRaceTests : Play
 		return Frame.objects.FindAll(g => g && !g.IsAsset && g.GetComponent<TrafficCarScript>());
 	}
 
+	// The lanes of rows 1..4, as Car2Controller and SetCar.RowToDrive have them.
+	static Vector3[][] Lanes()
+	{
+		CreatTraffic ct = Cam<CreatTraffic>();
+		return new[] { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+	}
+
 	// The gear buttons: ignored while shifting is automatic; up refused at the last gear (maxGear + 1) with a message;
 	// down into reverse refused during a race with a message, allowed in free drive.
 	[Fact]
@@ -181,8 +188,7 @@ public class RuleRaceTests : Play
 		Go();
 		Transform traffic = Traffic(1)[0].transform;
 		Car2Controller c2 = Cam<Car2Controller>();
-		CreatTraffic ct = Cam<CreatTraffic>();
-		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+		Vector3[][] lanes = Lanes();
 		for (int row = 1; row <= 4; row++)
 		{
 			traffic.position = lanes[row - 1][c2.current_Index + c2.toAdd];
@@ -211,8 +217,7 @@ public class RuleRaceTests : Play
 		Vector3 right = car.rotation * Vector3.right, start = car.position;
 		Do("touch up", "touch left", "run 3", "touch up");
 		Assert.True(Vector3.Dot(car.position - start, right) < -2);
-		CreatTraffic ct = Cam<CreatTraffic>();
-		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+		Vector3[][] lanes = Lanes();
 		int row = Values.car.GetComponent<MobileCarController>().currentRow;
 		int ahead = (int)Math.Round(Vector3.Dot(car.position - lanes[0][0], (lanes[0][1] - lanes[0][0]).normalized) / 10) + 3;
 		traffic[0].transform.position = lanes[row - 2][ahead];
@@ -233,8 +238,7 @@ public class RuleRaceTests : Play
 		Do("click MainController.RaceWithAI 0", "hold gas");
 		Go();
 		Car2Controller c2 = Cam<Car2Controller>();
-		CreatTraffic ct = Cam<CreatTraffic>();
-		Vector3[][] lanes = { ct.targetsLeft, ct.targetsMiddle3, ct.targetsMiddle2, ct.targetsRight };
+		Vector3[][] lanes = Lanes();
 		int[][] cases = { new[] { 1, 1, 0, 0, 0, 117, 2 }, new[] { 2, 0, 1, 0, 0, 100, 3 }, new[] { 2, 0, 1, 0, 0, 130, 1 },
 			new[] { 2, 1, 1, 0, 0, 117, 3 }, new[] { 2, 0, 1, 1, 0, 117, 1 }, new[] { 3, 0, 0, 1, 0, 100, 4 },
 			new[] { 3, 0, 0, 1, 0, 130, 2 }, new[] { 3, 0, 1, 1, 0, 117, 4 }, new[] { 3, 0, 0, 1, 1, 117, 2 }, new[] { 4, 0, 0, 0, 1, 117, 3 } };
